@@ -1,0 +1,624 @@
+using System;
+using System.Collections.Generic;
+using System.Text;
+using System.Drawing;
+using System.Drawing.Imaging;
+using System.Windows.Forms;
+using System.Runtime.InteropServices;
+using DxPackNet;
+using DxPackNet.Video;
+using DxPackNet.Common;
+
+internal sealed class NativeMethods {
+    public NativeMethods() {
+    }
+
+        internal static class AviMethods {
+        private static NativeLibraryLoader loader;
+
+        public static AviInitCallback AviInit;
+
+        public static AviExitCallback AviExit;
+
+        public static AviOpenFileCallback AviOpenFile;
+
+        public static AviStreamInfoCallback AviGetStreamInfo;
+
+        public static AviStreamSetFormatCallback AviStreamSetFormat;
+
+        public static AviStreamWriteCallback AviStreamWrite;
+
+        public static AviStreamReadCallback AviStreamReadFormat;
+
+        public static AviWriteFrameCallback AviWriteFrame;
+
+        public static AviStreamCloseCallback AviStreamClose;
+
+        public static AviReleaseCallback AviStreamRelease;
+
+        public static AviGetStreamCallback AviGetStream;
+
+        public static AviFileReleaseCallback AviFileRelease;
+
+        public static AviMakeStreamsCallback AviMakeFileStreams;
+
+        public static AviCompressOptionsCallback AviCompressOptionsSet;
+
+        public static AviCreateCompressedCallback AviCreateCompressedStream;
+
+        static AviMethods() {
+            loader = new NativeLibraryLoader(StringDecoder.ri(2137374854));
+            AviInit = loader.gw<NativeMethods.AviMethods.AviInitCallback>(StringDecoder.ri(2137374901), false);
+            AviExit = loader.gw<NativeMethods.AviMethods.AviExitCallback>(StringDecoder.ri(2137374883), false);
+            AviOpenFile = loader.gw<NativeMethods.AviMethods.AviOpenFileCallback>(StringDecoder.ri(2137374929), false);
+            AviGetStreamInfo = loader.gw<NativeMethods.AviMethods.AviStreamInfoCallback>(StringDecoder.ri(2137374924), false);
+            AviStreamSetFormat = loader.gw<NativeMethods.AviMethods.AviStreamSetFormatCallback>(StringDecoder.ri(2137374947), false);
+            AviStreamWrite = loader.gw<NativeMethods.AviMethods.AviStreamWriteCallback>(StringDecoder.ri(2137374947), false);
+            AviStreamReadFormat = loader.gw<NativeMethods.AviMethods.AviStreamReadCallback>(StringDecoder.ri(2137375000), false);
+            AviWriteFrame = loader.gw<NativeMethods.AviMethods.AviWriteFrameCallback>(StringDecoder.ri(2137375038), false);
+            AviStreamClose = loader.gw<NativeMethods.AviMethods.AviStreamCloseCallback>(StringDecoder.ri(2137375019), false);
+            AviStreamRelease = loader.gw<NativeMethods.AviMethods.AviReleaseCallback>(StringDecoder.ri(2137375042), false);
+            AviGetStream = loader.gw<NativeMethods.AviMethods.AviGetStreamCallback>(StringDecoder.ri(2137375103), false);
+            AviFileRelease = loader.gw<NativeMethods.AviMethods.AviFileReleaseCallback>(StringDecoder.ri(2137375126), false);
+            AviMakeFileStreams = loader.gw<NativeMethods.AviMethods.AviMakeStreamsCallback>(StringDecoder.ri(2137375117), false);
+            AviCompressOptionsSet = loader.gw<NativeMethods.AviMethods.AviCompressOptionsCallback>(StringDecoder.ri(2137375164), false);
+            AviCreateCompressedStream = loader.gw<NativeMethods.AviMethods.AviCreateCompressedCallback>(StringDecoder.ri(2137375145), false);
+        }
+
+        public delegate void AviInitCallback();
+
+        public delegate int AviReleaseCallback(nint p0);
+
+        public delegate void AviExitCallback();
+
+        public delegate int AviOpenFileCallback(ref nint p0, string p1, int p2, nint p3);
+
+        public delegate int AviStreamInfoCallback(nint p0, ref nint p1, AviStreamInfoA p2);
+
+        public delegate int AviGetStreamCallback(nint p0, ref nint p1, int p2, int p3);
+
+        public delegate int AviCreateCompressedCallback(ref nint p0, nint p1, RefAviCompressOptions p2, int p3);
+
+        public delegate int AviFileReleaseCallback(ref nint p0, nint p1);
+
+        public delegate int AviWriteFrameCallback(nint p0, int p1, int p2, byte[] p3, int p4, int p5, ref int p6, ref int p7);
+
+        public delegate int AviStreamWriteCallback(nint p0, int p1, object p2, int p3);
+
+        public delegate int AviStreamSetFormatCallback(nint p0, int p1, nint p2, int p3);
+
+        public delegate int AviStreamCloseCallback(nint p0);
+
+        public delegate int AviStreamReadCallback(nint p0, int p1, nint p2, ref int p3);
+
+        public delegate int AviMakeStreamsCallback(string p0, nint p1, nint p2, int p3, nint[] p4, AviCompressOptions[] p5);
+
+        public delegate int AviCompressOptionsCallback(nint p0, int p1, int p2, ref nint p3, ref RefAviCompressOptions p4);
+    }
+
+    internal static class GdiMethods {
+        private static NativeLibraryLoader loader;
+
+        public static NativeMethods.GdiMethods.DisplayDeviceNameCallback DisplayDeviceName;
+
+        public static NativeMethods.GdiMethods.CreateCompatibleDcCallback CreateCompatibleDc;
+
+        public static NativeMethods.GdiMethods.CreateBitmapCallback CreateBitmapHandle;
+
+        public static NativeMethods.GdiMethods.SetDibBitsCallback SetDibBitsHandle;
+
+        public static NativeMethods.GdiMethods.GetDibBitsCallback GetDibBits;
+
+        public static NativeMethods.GdiMethods.CreateDibSectionCallback CreateDibSection;
+
+        public static NativeMethods.GdiMethods.DeleteObjectCallback DeleteObject;
+
+        public static NativeMethods.GdiMethods.SelectObjectCallback SelectObject;
+
+        public static NativeMethods.GdiMethods.BitBltCallback BitBlt;
+
+        public static NativeMethods.GdiMethods.DeleteDcCallback DeleteDc;
+
+        static GdiMethods() {
+            loader = new NativeLibraryLoader(StringDecoder.ri(2137375179));
+            DisplayDeviceName = loader.gw<NativeMethods.GdiMethods.DisplayDeviceNameCallback>(StringDecoder.ri(2137375227), false);
+            CreateCompatibleDc = loader.gw<NativeMethods.GdiMethods.CreateCompatibleDcCallback>(StringDecoder.ri(2137375211), false);
+            CreateBitmapHandle = loader.gw<NativeMethods.GdiMethods.CreateBitmapCallback>(StringDecoder.ri(2137376256), false);
+            SetDibBitsHandle = loader.gw<NativeMethods.GdiMethods.SetDibBitsCallback>(StringDecoder.ri(2137376293), false);
+            GetDibBits = loader.gw<NativeMethods.GdiMethods.GetDibBitsCallback>(StringDecoder.ri(2137376341), false);
+            CreateDibSection = loader.gw<NativeMethods.GdiMethods.CreateDibSectionCallback>(StringDecoder.ri(2137376341), false);
+            DeleteObject = loader.gw<NativeMethods.GdiMethods.DeleteObjectCallback>(StringDecoder.ri(2137376332), false);
+            SelectObject = loader.gw<NativeMethods.GdiMethods.SelectObjectCallback>(StringDecoder.ri(2137376379), false);
+            BitBlt = loader.gv<NativeMethods.GdiMethods.BitBltCallback>(StringDecoder.ri(2137376406));
+            DeleteDc = loader.gw<NativeMethods.GdiMethods.DeleteDcCallback>(StringDecoder.ri(2137376411), false);
+        }
+
+        public delegate nint CreateCompatibleDcCallback(nint p0);
+
+        public delegate nint GetDibBitsCallback(nint p0, BitmapInfo p1, uint p2, ref byte[] p3, nint p4, int p5);
+
+        public delegate nint CreateBitmapCallback(nint p0, int p1, int p2);
+
+        public delegate int SetDibBitsCallback(nint p0, nint p1, uint p2, uint p3, byte[] p4, BitmapInfo p5, uint p6);
+
+        public delegate nint DisplayDeviceNameCallback(string p0, string p1, System.Text.StringBuilder p2, nint p3);
+
+        public delegate nint SelectObjectCallback(nint p0, nint p1);
+
+        public delegate nint CreateDibSectionCallback(nint p0, BitmapInfo p1, uint p2, ref nint p3, nint p4, int p5);
+
+        public delegate int DeleteObjectCallback(nint p0);
+
+        public delegate int DeleteDcCallback(nint p0);
+
+        public delegate int BitBltCallback(nint p0, int p1, int p2, int p3, int p4, nint p5, int p6, int p7, int p8);
+    }
+
+    internal static class UserMethods {
+        private static NativeLibraryLoader loader;
+
+        public static NativeMethods.UserMethods.GetSystemMetricsCallback GetSystemMetrics;
+
+        public static NativeMethods.UserMethods.GetWindowDcCallback GetWindowDc;
+
+        public static NativeMethods.UserMethods.ReleaseWindowDcCallback ReleaseWindowDc;
+
+        public static NativeMethods.UserMethods.GetCursorInfoCallback GetCursorInfo;
+
+        static UserMethods() {
+            loader = new NativeLibraryLoader(StringDecoder.ri(2137376394));
+            GetSystemMetrics = loader.gw<NativeMethods.UserMethods.GetSystemMetricsCallback>(StringDecoder.ri(2137376443), false);
+            GetWindowDc = loader.gw<NativeMethods.UserMethods.GetWindowDcCallback>(StringDecoder.ri(2137376466), false);
+            ReleaseWindowDc = loader.gw<NativeMethods.UserMethods.ReleaseWindowDcCallback>(StringDecoder.ri(2137376454), false);
+            GetCursorInfo = loader.gw<NativeMethods.UserMethods.GetCursorInfoCallback>(StringDecoder.ri(2137376502), false);
+        }
+
+        public delegate int GetSystemMetricsCallback(int p0);
+
+        public delegate nint GetWindowDcCallback(nint p0);
+
+        public delegate int ReleaseWindowDcCallback(nint p0, nint p1);
+
+        public delegate int GetCursorInfoCallback(CursorInfo p0);
+    }
+
+    internal static class ComMethods {
+        private static NativeLibraryLoader loader;
+
+        public static NativeMethods.ComMethods.CreateComObjectCallback CreateComObject;
+
+        static ComMethods() {
+            loader = new NativeLibraryLoader(StringDecoder.ri(2137376660));
+            CreateComObject = loader.gw<NativeMethods.ComMethods.CreateComObjectCallback>(StringDecoder.ri(2137376642), false);
+        }
+
+        public delegate uint CreateComObjectCallback([System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.IUnknown)] out object p0);
+    }
+
+    internal static class VideoCodecMethods {
+        internal static NativeMethods.VideoCodecMethods.VideoCodecStartCallback VideoCodecStart;
+
+        internal static NativeMethods.VideoCodecMethods.VideoCodecSetupCallback VideoCodecSetup;
+
+        internal static NativeMethods.VideoCodecMethods.VideoCodecConfigureCallback VideoCodecConfigure;
+
+        internal static NativeMethods.VideoCodecMethods.VideoCodecStopCallback VideoCodecStop;
+
+        internal static NativeMethods.VideoCodecMethods.VideoCodecCloseCallback VideoCodecClose;
+
+        internal static NativeMethods.VideoCodecMethods.VideoCodecLookupCallback VideoCodecLookup;
+
+        private static NativeLibraryLoader loader;
+
+        static VideoCodecMethods() {
+            loader = new NativeLibraryLoader(StringDecoder.ri(2137376482));
+            VideoCodecStart = loader.gw<NativeMethods.VideoCodecMethods.VideoCodecStartCallback>(StringDecoder.ri(2137376530), false);
+            VideoCodecSetup = loader.gw<NativeMethods.VideoCodecMethods.VideoCodecSetupCallback>(StringDecoder.ri(2137376515), false);
+            VideoCodecConfigure = loader.gw<NativeMethods.VideoCodecMethods.VideoCodecConfigureCallback>(StringDecoder.ri(2137376569), false);
+            VideoCodecStop = loader.gw<NativeMethods.VideoCodecMethods.VideoCodecStopCallback>(StringDecoder.ri(2137376595), false);
+            VideoCodecClose = loader.gw<NativeMethods.VideoCodecMethods.VideoCodecCloseCallback>(StringDecoder.ri(2137376577), false);
+            VideoCodecLookup = loader.gw<NativeMethods.VideoCodecMethods.VideoCodecLookupCallback>(StringDecoder.ri(2137376638), false);
+        }
+
+        internal delegate int VideoCodecLookupCallback(string p0, int p1);
+
+        internal delegate int VideoCodecStartCallback(ref int p0, int p1, VideoCodecOptions p2, int p3, int p4, int p5);
+
+        internal delegate int VideoCodecSetupCallback(int p0, VideoCodecState p1, int p2);
+
+        internal delegate int VideoCodecConfigureCallback(int p0, VideoCodecState p1, int p2);
+
+        internal delegate int VideoCodecStopCallback(int p0);
+
+        internal delegate int VideoCodecCloseCallback(int p0);
+    }
+    }
+internal abstract class FilterNodeBase : IFilterNode, IDisposable {
+    protected bool ownsResource = true;
+    private string name;
+    protected GraphWindow owner = null;
+
+    protected FilterNodeBase() {
+    }
+
+    public virtual string GetName() {
+        string result = name;
+        return result;
+    }
+
+    public virtual void SetName(string value) {
+        name = value;
+    }
+
+    public virtual GraphWindow GetOwner() {
+        GraphWindow result = owner;
+        return result;
+    }
+
+    public virtual void SetOwner(GraphWindow value) {
+        if ((object)value == (object)owner) {
+            return;
+        }
+
+        if (owner != null) {
+            ((IFilterHost)owner).oa(this);
+        }
+
+        if (value != null) {
+            ((IFilterHost)value).nz(this);
+        }
+
+        owner = value;
+    }
+
+    public abstract IBaseFilter GetFilter();
+
+    public virtual void Dispose() {
+        if (owner != null) {
+            ((IFilterHost)owner).oa(this);
+            owner = null;
+        }
+    }
+
+    public virtual void OnGraphConnected() {
+    }
+}
+internal sealed class AsfWriterFilter : FilterNodeBase, IFilterNode, IDisposable {
+    private IBaseFilter filter;
+
+    public IPin InputPin;
+
+    public IPin OutputPin;
+
+    public IAMStreamConfig InputStreamConfig;
+
+    public IAMStreamConfig OutputStreamConfig;
+
+    public IWMWriterAdvanced2 AdvancedWriter;
+
+    public IWMWriterNetworkSink NetworkSink;
+
+    public bool IsLiveSource;
+
+    public bool IsSinkOpen;
+
+    public bool IsInitialized;
+
+    public int ListenPort;
+
+    public int MaxClients;
+
+    public AsfWriterFilter() {
+        SetName(StringDecoder.ri(2137377360) + Guid.NewGuid().ToString());
+        filter = (new WMAsfWriter() as IBaseFilter);
+        Guid filterClsid = MediaConstants.lr;
+        Guid iid = typeof(IBaseFilter).GUID;
+        filter = (ComHelper.CreateComObjectUntyped(ref filterClsid, ref iid) as IBaseFilter);
+    }
+
+    public override IBaseFilter GetFilter() {
+        IBaseFilter result = filter;
+        return result;
+    }
+
+    public MediaTypeIndex GetProfile() {
+        IConfigAsfWriter ConfigAsfWriter = (IConfigAsfWriter)filter;
+        Guid ppg;
+        int currentProfileGuid = ConfigAsfWriter.GetCurrentProfileGuid(out ppg);
+        if (currentProfileGuid < 0) {
+            throw new ApplicationException(StringDecoder.ri(2137377356) + currentProfileGuid);
+        }
+
+        MediaTypeIndex result = ComHelper.CreateComObject(ppg);
+        return result;
+    }
+
+    public void SetProfile(MediaTypeIndex cpt) {
+        IConfigAsfWriter ConfigAsfWriter = (IConfigAsfWriter)filter;
+        Guid mpGuid = MediaConstants.mw[(int)cpt];
+        int num = ConfigAsfWriter.ConfigureFilterUsingProfileGuid(mpGuid);
+        if (num != 0) {
+            throw new ApplicationException(StringDecoder.ri(2137377390) + num);
+        }
+    }
+
+    public string GetFileName() {
+        IFileSinkFilter iFileSinkFilter = (IFileSinkFilter)filter;
+        string ppszFileName = null;
+        int curFile = iFileSinkFilter.GetCurFile(out ppszFileName, null);
+        if (curFile < 0) {
+            throw new ApplicationException(StringDecoder.ri(2137377408) + curFile);
+        }
+
+        string result = ppszFileName;
+        return result;
+    }
+
+    public void SetFileName(string filename) {
+        IFileSinkFilter iFileSinkFilter = (IFileSinkFilter)filter;
+        int num = iFileSinkFilter.SetFileName(filename, null);
+        if (num < 0) {
+            throw new ApplicationException(StringDecoder.ri(2137377440) + num);
+        }
+    }
+
+    public override void Dispose() {
+        if (filter != null) {
+            filter.Stop();
+        }
+
+        if (NetworkSink != null) {
+            NetworkSink.Disconnect();
+            NetworkSink.Close();
+        }
+
+        if (InputPin != null) {
+            InputPin.Disconnect();
+        }
+
+        if (OutputPin != null) {
+            OutputPin.Disconnect();
+        }
+
+        base.Dispose();
+        AdvancedWriter = null;
+        InputPin = null;
+        OutputPin = null;
+        InputStreamConfig = null;
+        OutputStreamConfig = null;
+        if (NetworkSink != null) {
+            Marshal.ReleaseComObject(NetworkSink);
+            NetworkSink = null;
+        }
+
+        if (filter != null) {
+            Marshal.ReleaseComObject(filter);
+            filter = null;
+        }
+    }
+
+    public override void OnGraphConnected() {
+        int num = 0;
+        List<IPin> plist = ComHelper.GetPins(filter);
+        if (plist.Count > 0) {
+            try {
+                InputPin = plist[0];
+                if (plist.Count == 2) {
+                    OutputPin = plist[1];
+                    OutputStreamConfig = (IAMStreamConfig)OutputPin;
+                }
+
+                InputStreamConfig = (IAMStreamConfig)InputPin;
+                DxPackNet.Video.IServiceProvider serviceProvider = (DxPackNet.Video.IServiceProvider)filter;
+                Guid guidService = typeof(IWMWriterAdvanced2).GUID;
+                object ppvObject = null;
+                num = serviceProvider.QueryService(ref guidService, ref guidService, out ppvObject);
+                AdvancedWriter = (IWMWriterAdvanced2)ppvObject;
+                serviceProvider = null;
+                ppvObject = null;
+                if (ListenPort > 0 && MaxClients > 0) {
+                    num = AdvancedWriter.SetLiveSource(true);
+                    num = AdvancedWriter.RemoveSink(null);
+                    object ppvObject2 = null;
+                    if ((NativeMethods.ComMethods.CreateComObject(out ppvObject2) & 2147483648u) == 0u) {
+                        NetworkSink = (ppvObject2 as IWMWriterNetworkSink);
+                        if (NetworkSink != null) {
+                            num = NetworkSink.SetNetworkProtocol(NetworkProtocol.HTTP);
+                            num = NetworkSink.SetMaximumClients(MaxClients);
+                            num = NetworkSink.Open(ref ListenPort);
+                            num = AdvancedWriter.AddSink(NetworkSink);
+                        }
+                    }
+                }
+            }
+            finally {
+                for (int j = 0; j < plist.Count; j++) {
+                    Marshal.ReleaseComObject(plist[j]);
+                    plist[j] = null;
+                }
+            }
+        }
+    }
+}
+[StructLayout(LayoutKind.Sequential, Pack = 1)]
+internal sealed class CursorInfo {
+    public int Size;
+
+    public int Flags;
+
+    public nint CursorHandle;
+
+    public CursorPosition ScreenPosition;
+}
+
+[StructLayout(LayoutKind.Sequential, Pack = 1)]
+internal sealed class BitmapInfo {
+    public BitmapInfoHeader Header;
+
+    [MarshalAs(UnmanagedType.ByValArray, SizeConst = 1)]
+    public PaletteEntry[] Palette;
+}
+
+internal sealed class DesktopCapture : IDisposable, IDxDesktopCapture {
+    private nint windowDc;
+
+    private nint memoryDc;
+
+    private nint dibSection;
+
+    private nint bits = IntPtr.Zero;
+
+    private int width;
+
+    private int height;
+
+    private Graphics graphics;
+
+    private BitmapInfo bitmapInfo;
+
+    private bool includeCursor = true;
+
+    public int DisplayWidth {
+        get {
+            int result = width;
+            return result;
+        }
+    }
+
+    public int DisplaytHeight {
+        get {
+            int result = height;
+            return result;
+        }
+    }
+
+    public DesktopCapture() : this(bIncludeCursor: true) {
+    }
+
+    public DesktopCapture(bool bIncludeCursor) {
+        includeCursor = bIncludeCursor;
+        width = NativeMethods.UserMethods.GetSystemMetrics(0);
+        height = NativeMethods.UserMethods.GetSystemMetrics(1);
+        bitmapInfo = new BitmapInfo();
+        bitmapInfo.Header.ky = Marshal.SizeOf(typeof(BitmapInfo));
+        bitmapInfo.Header.kz = width;
+        bitmapInfo.Header.la = height;
+        bitmapInfo.Header.lb = 1;
+        bitmapInfo.Header.lc = 24;
+        try {
+            windowDc = NativeMethods.UserMethods.GetWindowDc(IntPtr.Zero);
+            if (windowDc == IntPtr.Zero) {
+                throw new ApplicationException(StringDecoder.ri(2137376674));
+            }
+
+            memoryDc = NativeMethods.GdiMethods.CreateCompatibleDc(windowDc);
+            if (memoryDc == IntPtr.Zero) {
+                throw new ApplicationException(StringDecoder.ri(2137376729));
+            }
+
+            dibSection = NativeMethods.GdiMethods.CreateDibSection(memoryDc, bitmapInfo, 0u, ref bits, IntPtr.Zero, 0);
+            if (dibSection == IntPtr.Zero) {
+                throw new ApplicationException(StringDecoder.ri(2137376767));
+            }
+
+            NativeMethods.GdiMethods.SelectObject(memoryDc, dibSection);
+            graphics = Graphics.FromHdc(memoryDc);
+        } catch (Exception) {
+            Dispose();
+        }
+    }
+
+    public int GetBitmapBuffer(byte[] Buf) {
+        int result;
+        if (NativeMethods.GdiMethods.BitBlt(memoryDc, 0, 0, width, height, windowDc, 0, 0, 13369376) != 0) {
+            if (includeCursor) {
+                DrawCursor();
+            }
+
+            int num = bitmapInfo.Header.le;
+            if (num == 0) {
+                num = SampleGrabberSink.ComputeStride(bitmapInfo.Header.lc, bitmapInfo.Header.kz);
+            }
+
+            num = Math.Max(bitmapInfo.Header.kz * bitmapInfo.Header.la * 3, num);
+            Marshal.Copy(bits, Buf, 0, num);
+            result = num;
+        } else {
+            result = 0;
+        }
+
+        return result;
+    }
+
+    private void DrawCursor() {
+        CursorInfo cursorInfo = new CursorInfo();
+        cursorInfo.Size = Marshal.SizeOf(typeof(CursorInfo));
+        if (NativeMethods.UserMethods.GetCursorInfo(cursorInfo) != 0 && cursorInfo.CursorHandle != IntPtr.Zero) {
+            Cursor cursor = new Cursor(cursorInfo.CursorHandle);
+            cursor.Draw(graphics, new Rectangle(cursorInfo.ScreenPosition.kw, cursorInfo.ScreenPosition.kx, cursor.Size.Width, cursor.Size.Height));
+            cursor.Dispose();
+        }
+    }
+
+    public Bitmap GetBitmap() {
+        Bitmap result;
+        if (NativeMethods.GdiMethods.BitBlt(memoryDc, 0, 0, width, height, windowDc, 0, 0, 13369376) != 0) {
+            if (includeCursor) {
+                DrawCursor();
+            }
+
+            result = Image.FromHbitmap(dibSection);
+        } else {
+            result = null;
+        }
+
+        return result;
+    }
+
+    public Bitmap BitmapFromBuffer(byte[] Buf) {
+        nint ppvBits = IntPtr.Zero;
+        nint dIBSection = NativeMethods.GdiMethods.CreateDibSection(IntPtr.Zero, bitmapInfo, 0u, ref ppvBits, IntPtr.Zero, 0);
+        Bitmap result;
+        if (dIBSection != IntPtr.Zero) {
+            try {
+                int num = bitmapInfo.Header.le;
+                if (num == 0) {
+                    num = SampleGrabberSink.ComputeStride(bitmapInfo.Header.lc, bitmapInfo.Header.kz);
+                }
+
+                num = Math.Max(bitmapInfo.Header.kz * bitmapInfo.Header.la * 3, num);
+                Marshal.Copy(Buf, 0, ppvBits, num);
+                result = Image.FromHbitmap(dIBSection);
+            }
+            finally {
+                NativeMethods.GdiMethods.DeleteObject(dIBSection);
+            }
+        } else {
+            result = null;
+        }
+
+        return result;
+    }
+
+    public void Dispose() {
+        try {
+            graphics.Dispose();
+        } catch {
+        }
+
+        if (dibSection != IntPtr.Zero) {
+            NativeMethods.GdiMethods.DeleteObject(dibSection);
+            dibSection = IntPtr.Zero;
+        }
+
+        if (memoryDc != IntPtr.Zero) {
+            NativeMethods.GdiMethods.DeleteDc(memoryDc);
+            memoryDc = IntPtr.Zero;
+        }
+
+        if (windowDc != IntPtr.Zero) {
+            NativeMethods.UserMethods.ReleaseWindowDc(IntPtr.Zero, windowDc);
+            windowDc = IntPtr.Zero;
+        }
+    }
+}
