@@ -129,7 +129,7 @@ internal sealed class NativeMethods {
             CreateDibSection = loader.gw<NativeMethods.GdiMethods.CreateDibSectionCallback>(StringDecoder.ri(2137376341), false);
             DeleteObject = loader.gw<NativeMethods.GdiMethods.DeleteObjectCallback>(StringDecoder.ri(2137376332), false);
             SelectObject = loader.gw<NativeMethods.GdiMethods.SelectObjectCallback>(StringDecoder.ri(2137376379), false);
-            BitBlt = loader.gv<NativeMethods.GdiMethods.BitBltCallback>(StringDecoder.ri(2137376406));
+            BitBlt = loader.gw<NativeMethods.GdiMethods.BitBltCallback>(StringDecoder.ri(2137376406), false);
             DeleteDc = loader.gw<NativeMethods.GdiMethods.DeleteDcCallback>(StringDecoder.ri(2137376411), false);
         }
 
@@ -261,11 +261,11 @@ internal abstract class FilterNodeBase : IFilterNode, IDisposable {
         }
 
         if (owner != null) {
-            ((IFilterHost)owner).oa(this);
+            ((IFilterHost)owner).Remove(this);
         }
 
         if (value != null) {
-            ((IFilterHost)value).nz(this);
+            ((IFilterHost)value).Add(this);
         }
 
         owner = value;
@@ -275,7 +275,7 @@ internal abstract class FilterNodeBase : IFilterNode, IDisposable {
 
     public virtual void Dispose() {
         if (owner != null) {
-            ((IFilterHost)owner).oa(this);
+            ((IFilterHost)owner).Remove(this);
             owner = null;
         }
     }
@@ -329,13 +329,13 @@ internal sealed class AsfWriterFilter : FilterNodeBase, IFilterNode, IDisposable
             throw new ApplicationException(StringDecoder.ri(2137377356) + currentProfileGuid);
         }
 
-        MediaTypeIndex result = ComHelper.CreateComObject(ppg);
+        MediaTypeIndex result = ComHelper.GetCategoryName(ppg);
         return result;
     }
 
     public void SetProfile(MediaTypeIndex cpt) {
         IConfigAsfWriter ConfigAsfWriter = (IConfigAsfWriter)filter;
-        Guid mpGuid = MediaConstants.mw[(int)cpt];
+        Guid mpGuid = MediaConstants.CategoryList[(int)cpt];
         int num = ConfigAsfWriter.ConfigureFilterUsingProfileGuid(mpGuid);
         if (num != 0) {
             throw new ApplicationException(StringDecoder.ri(2137377390) + num);
@@ -500,11 +500,11 @@ internal sealed class DesktopCapture : IDisposable, IDxDesktopCapture {
         width = NativeMethods.UserMethods.GetSystemMetrics(0);
         height = NativeMethods.UserMethods.GetSystemMetrics(1);
         bitmapInfo = new BitmapInfo();
-        bitmapInfo.Header.ky = Marshal.SizeOf(typeof(BitmapInfo));
-        bitmapInfo.Header.kz = width;
-        bitmapInfo.Header.la = height;
-        bitmapInfo.Header.lb = 1;
-        bitmapInfo.Header.lc = 24;
+        bitmapInfo.Header.Size = Marshal.SizeOf(typeof(BitmapInfo));
+        bitmapInfo.Header.Width = width;
+        bitmapInfo.Header.Height = height;
+        bitmapInfo.Header.Planes = 1;
+        bitmapInfo.Header.BitCount = 24;
         try {
             windowDc = NativeMethods.UserMethods.GetWindowDc(IntPtr.Zero);
             if (windowDc == IntPtr.Zero) {
@@ -535,12 +535,12 @@ internal sealed class DesktopCapture : IDisposable, IDxDesktopCapture {
                 DrawCursor();
             }
 
-            int num = bitmapInfo.Header.le;
+            int num = bitmapInfo.Header.SizeImage;
             if (num == 0) {
-                num = SampleGrabberSink.ComputeStride(bitmapInfo.Header.lc, bitmapInfo.Header.kz);
+                num = SampleGrabberSink.ComputeStride(bitmapInfo.Header.BitCount, bitmapInfo.Header.Width);
             }
 
-            num = Math.Max(bitmapInfo.Header.kz * bitmapInfo.Header.la * 3, num);
+            num = Math.Max(bitmapInfo.Header.Width * bitmapInfo.Header.Height * 3, num);
             Marshal.Copy(bits, Buf, 0, num);
             result = num;
         } else {
@@ -581,12 +581,12 @@ internal sealed class DesktopCapture : IDisposable, IDxDesktopCapture {
         Bitmap result;
         if (dIBSection != IntPtr.Zero) {
             try {
-                int num = bitmapInfo.Header.le;
+                int num = bitmapInfo.Header.SizeImage;
                 if (num == 0) {
-                    num = SampleGrabberSink.ComputeStride(bitmapInfo.Header.lc, bitmapInfo.Header.kz);
+                    num = SampleGrabberSink.ComputeStride(bitmapInfo.Header.BitCount, bitmapInfo.Header.Width);
                 }
 
-                num = Math.Max(bitmapInfo.Header.kz * bitmapInfo.Header.la * 3, num);
+                num = Math.Max(bitmapInfo.Header.Width * bitmapInfo.Header.Height * 3, num);
                 Marshal.Copy(Buf, 0, ppvBits, num);
                 result = Image.FromHbitmap(dIBSection);
             }
