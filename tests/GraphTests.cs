@@ -80,6 +80,11 @@ namespace DxPackNet.Tests
                 Assert.Empty(second.Sinks);
                 Assert.Empty(secondGraph.Names);
                 Assert.Null(filter.GetOwner());
+
+                SampleGrabberSink sink = new SampleGrabberSink();
+                sink.SetOwner(first);
+                sink.SetOwner(null);
+                Assert.Null(sink.GetOwner());
             }
             finally
             {

@@ -129,7 +129,10 @@ internal sealed class SampleGrabberSink : FilterNodeBase, ISampleGrabberCB
             }
 
             owner = value;
-            ((IFilterHost)owner).Register(this);
+            if (owner != null)
+            {
+                ((IFilterHost)owner).Register(this);
+            }
             m_isGrabberAdded = false;
         }
     }
