@@ -192,7 +192,8 @@ internal sealed class GraphWindow : Control, IDisposable, IFilterHost
     /// </summary>
     protected void DrainEvents()
     {
-        int p1, p2, hr = 0;
+        IntPtr p1, p2;
+        int hr = 0;
         FilterEvent evCode;
 
         do

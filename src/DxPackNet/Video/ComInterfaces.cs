@@ -158,7 +158,7 @@ namespace DxPackNet.Video
         int GetEventHandle(out IntPtr hEvent);
 
         [PreserveSig]
-        int GetEvent(out FilterEvent lEventCode, out int lParam1, out int lParam2, int msTimeout);
+        int GetEvent(out FilterEvent lEventCode, out IntPtr lParam1, out IntPtr lParam2, int msTimeout);
 
         [PreserveSig]
         int WaitForCompletion(int msTimeout, out int pEvCode);
@@ -170,7 +170,7 @@ namespace DxPackNet.Video
         int RestoreDefaultHandling(int lEvCode);
 
         [PreserveSig]
-        int FreeEventParams(FilterEvent lEvCode, int lParam1, int lParam2);
+        int FreeEventParams(FilterEvent lEvCode, IntPtr lParam1, IntPtr lParam2);
 
         [PreserveSig]
         int SetNotifyWindow(IntPtr hwnd, int lMsg, IntPtr lInstanceData);
