@@ -374,10 +374,12 @@ internal sealed class AsfWriterFilter : FilterNodeBase, IFilterNode, IDisposable
 
         if (InputPin != null) {
             InputPin.Disconnect();
+            Marshal.ReleaseComObject(InputPin);
         }
 
         if (OutputPin != null) {
             OutputPin.Disconnect();
+            Marshal.ReleaseComObject(OutputPin);
         }
 
         base.Dispose();
@@ -433,7 +435,9 @@ internal sealed class AsfWriterFilter : FilterNodeBase, IFilterNode, IDisposable
             }
             finally {
                 for (int j = 0; j < plist.Count; j++) {
-                    Marshal.ReleaseComObject(plist[j]);
+                    if (plist[j] != InputPin && plist[j] != OutputPin) {
+                        Marshal.ReleaseComObject(plist[j]);
+                    }
                     plist[j] = null;
                 }
             }
