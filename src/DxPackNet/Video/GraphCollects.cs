@@ -139,6 +139,7 @@ internal static partial class ComHelper
             Hr = Marshal.QueryInterface(pUnk, ref iUnknown, out ppv);
             if (ppv != IntPtr.Zero)
             {
+                Marshal.Release(ppv);
                 obj = System.Runtime.Remoting.Services.EnterpriseServicesHelper.WrapIUnknownWithComObject(pUnk);
                 return obj;
             }
