@@ -403,6 +403,11 @@ internal static partial class ComHelper
                 Marshal.ReleaseComObject(iPins[0]);
                 iPins[0] = null;
             }
+
+            if (hr != 0)
+            {
+                throw new ApplicationException("Failed connecting filters, Error = " + hr);
+            }
         }
         finally
         {
