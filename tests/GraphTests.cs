@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Runtime.CompilerServices;
 using DxPackNet.Video;
 using Xunit;
 
@@ -45,9 +46,17 @@ namespace DxPackNet.Tests
     /// </summary>
     internal sealed class TestFilter : FilterNodeBase
     {
+        public bool Disposed;
+
         public override IBaseFilter GetFilter()
         {
             return null;
+        }
+
+        public override void Dispose()
+        {
+            Disposed = true;
+            base.Dispose();
         }
     }
 
@@ -93,6 +102,22 @@ namespace DxPackNet.Tests
                 first.Dispose();
                 second.Dispose();
             }
+        }
+
+        [Fact]
+        public void FinalizedGraphWindowLeavesItsFiltersAlone()
+        {
+            TestFilter filter = new TestFilter();
+            AbandonGraphWindowWith(filter);
+            GC.Collect();
+            GC.WaitForPendingFinalizers();
+            Assert.False(filter.Disposed);
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private static void AbandonGraphWindowWith(TestFilter filter)
+        {
+            new GraphWindow().Sinks.Add(filter);
         }
 
         [Fact]

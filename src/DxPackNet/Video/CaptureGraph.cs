@@ -112,7 +112,7 @@ internal sealed class GraphWindow : Control, IDisposable, IFilterHost
     /// </summary>
     ~GraphWindow()
     {
-        Dispose();
+        Dispose(false);
     }
 
     /// <summary>
