@@ -529,6 +529,7 @@ internal sealed class DesktopCapture : IDisposable, IDxDesktopCapture {
             graphics = Graphics.FromHdc(memoryDc);
         } catch (Exception) {
             Dispose();
+            throw;
         }
     }
 
