@@ -94,6 +94,7 @@ namespace DxPackNet.Tests
                 sink.SetOwner(first);
                 sink.SetOwner(null);
                 Assert.Null(sink.GetOwner());
+                Assert.Empty(first.Sinks);
             }
             finally
             {

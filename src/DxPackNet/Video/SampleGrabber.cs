@@ -127,6 +127,10 @@ internal sealed class SampleGrabberSink : FilterNodeBase, ISampleGrabberCB
             {
                 ((IFilterHost)owner).Remove(this);
             }
+            else if (owner != null)
+            {
+                owner.Sinks.Remove(this);
+            }
 
             owner = value;
             if (owner != null)
