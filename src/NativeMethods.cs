@@ -48,21 +48,21 @@ internal sealed class NativeMethods {
 
         static AviMethods() {
             loader = new NativeLibraryLoader(StringDecoder.ri(2137374854));
-            AviInit = loader.gw<NativeMethods.AviMethods.AviInitCallback>(StringDecoder.ri(2137374901), false);
-            AviExit = loader.gw<NativeMethods.AviMethods.AviExitCallback>(StringDecoder.ri(2137374883), false);
-            AviOpenFile = loader.gw<NativeMethods.AviMethods.AviOpenFileCallback>(StringDecoder.ri(2137374929), false);
-            AviGetStreamInfo = loader.gw<NativeMethods.AviMethods.AviStreamInfoCallback>(StringDecoder.ri(2137374924), false);
-            AviStreamSetFormat = loader.gw<NativeMethods.AviMethods.AviStreamSetFormatCallback>(StringDecoder.ri(2137374947), false);
-            AviStreamWrite = loader.gw<NativeMethods.AviMethods.AviStreamWriteCallback>(StringDecoder.ri(2137374947), false);
-            AviStreamReadFormat = loader.gw<NativeMethods.AviMethods.AviStreamReadCallback>(StringDecoder.ri(2137375000), false);
-            AviWriteFrame = loader.gw<NativeMethods.AviMethods.AviWriteFrameCallback>(StringDecoder.ri(2137375038), false);
-            AviStreamClose = loader.gw<NativeMethods.AviMethods.AviStreamCloseCallback>(StringDecoder.ri(2137375019), false);
-            AviStreamRelease = loader.gw<NativeMethods.AviMethods.AviReleaseCallback>(StringDecoder.ri(2137375042), false);
-            AviGetStream = loader.gw<NativeMethods.AviMethods.AviGetStreamCallback>(StringDecoder.ri(2137375103), false);
-            AviFileRelease = loader.gw<NativeMethods.AviMethods.AviFileReleaseCallback>(StringDecoder.ri(2137375126), false);
-            AviMakeFileStreams = loader.gw<NativeMethods.AviMethods.AviMakeStreamsCallback>(StringDecoder.ri(2137375117), false);
-            AviCompressOptionsSet = loader.gw<NativeMethods.AviMethods.AviCompressOptionsCallback>(StringDecoder.ri(2137375164), false);
-            AviCreateCompressedStream = loader.gw<NativeMethods.AviMethods.AviCreateCompressedCallback>(StringDecoder.ri(2137375145), false);
+            AviInit = loader.GetFunction<NativeMethods.AviMethods.AviInitCallback>(StringDecoder.ri(2137374901), false);
+            AviExit = loader.GetFunction<NativeMethods.AviMethods.AviExitCallback>(StringDecoder.ri(2137374883), false);
+            AviOpenFile = loader.GetFunction<NativeMethods.AviMethods.AviOpenFileCallback>(StringDecoder.ri(2137374929), false);
+            AviGetStreamInfo = loader.GetFunction<NativeMethods.AviMethods.AviStreamInfoCallback>(StringDecoder.ri(2137374924), false);
+            AviStreamSetFormat = loader.GetFunction<NativeMethods.AviMethods.AviStreamSetFormatCallback>(StringDecoder.ri(2137374947), false);
+            AviStreamWrite = loader.GetFunction<NativeMethods.AviMethods.AviStreamWriteCallback>(StringDecoder.ri(2137374947), false);
+            AviStreamReadFormat = loader.GetFunction<NativeMethods.AviMethods.AviStreamReadCallback>(StringDecoder.ri(2137375000), false);
+            AviWriteFrame = loader.GetFunction<NativeMethods.AviMethods.AviWriteFrameCallback>(StringDecoder.ri(2137375038), false);
+            AviStreamClose = loader.GetFunction<NativeMethods.AviMethods.AviStreamCloseCallback>(StringDecoder.ri(2137375019), false);
+            AviStreamRelease = loader.GetFunction<NativeMethods.AviMethods.AviReleaseCallback>(StringDecoder.ri(2137375042), false);
+            AviGetStream = loader.GetFunction<NativeMethods.AviMethods.AviGetStreamCallback>(StringDecoder.ri(2137375103), false);
+            AviFileRelease = loader.GetFunction<NativeMethods.AviMethods.AviFileReleaseCallback>(StringDecoder.ri(2137375126), false);
+            AviMakeFileStreams = loader.GetFunction<NativeMethods.AviMethods.AviMakeStreamsCallback>(StringDecoder.ri(2137375117), false);
+            AviCompressOptionsSet = loader.GetFunction<NativeMethods.AviMethods.AviCompressOptionsCallback>(StringDecoder.ri(2137375164), false);
+            AviCreateCompressedStream = loader.GetFunction<NativeMethods.AviMethods.AviCreateCompressedCallback>(StringDecoder.ri(2137375145), false);
         }
 
         public delegate void AviInitCallback();
@@ -121,16 +121,16 @@ internal sealed class NativeMethods {
 
         static GdiMethods() {
             loader = new NativeLibraryLoader(StringDecoder.ri(2137375179));
-            DisplayDeviceName = loader.gw<NativeMethods.GdiMethods.DisplayDeviceNameCallback>(StringDecoder.ri(2137375227), false);
-            CreateCompatibleDc = loader.gw<NativeMethods.GdiMethods.CreateCompatibleDcCallback>(StringDecoder.ri(2137375211), false);
-            CreateBitmapHandle = loader.gw<NativeMethods.GdiMethods.CreateBitmapCallback>(StringDecoder.ri(2137376256), false);
-            SetDibBitsHandle = loader.gw<NativeMethods.GdiMethods.SetDibBitsCallback>(StringDecoder.ri(2137376293), false);
-            GetDibBits = loader.gw<NativeMethods.GdiMethods.GetDibBitsCallback>(StringDecoder.ri(2137376341), false);
-            CreateDibSection = loader.gw<NativeMethods.GdiMethods.CreateDibSectionCallback>(StringDecoder.ri(2137376341), false);
-            DeleteObject = loader.gw<NativeMethods.GdiMethods.DeleteObjectCallback>(StringDecoder.ri(2137376332), false);
-            SelectObject = loader.gw<NativeMethods.GdiMethods.SelectObjectCallback>(StringDecoder.ri(2137376379), false);
-            BitBlt = loader.gw<NativeMethods.GdiMethods.BitBltCallback>(StringDecoder.ri(2137376406), false);
-            DeleteDc = loader.gw<NativeMethods.GdiMethods.DeleteDcCallback>(StringDecoder.ri(2137376411), false);
+            DisplayDeviceName = loader.GetFunction<NativeMethods.GdiMethods.DisplayDeviceNameCallback>(StringDecoder.ri(2137375227), false);
+            CreateCompatibleDc = loader.GetFunction<NativeMethods.GdiMethods.CreateCompatibleDcCallback>(StringDecoder.ri(2137375211), false);
+            CreateBitmapHandle = loader.GetFunction<NativeMethods.GdiMethods.CreateBitmapCallback>(StringDecoder.ri(2137376256), false);
+            SetDibBitsHandle = loader.GetFunction<NativeMethods.GdiMethods.SetDibBitsCallback>(StringDecoder.ri(2137376293), false);
+            GetDibBits = loader.GetFunction<NativeMethods.GdiMethods.GetDibBitsCallback>(StringDecoder.ri(2137376341), false);
+            CreateDibSection = loader.GetFunction<NativeMethods.GdiMethods.CreateDibSectionCallback>(StringDecoder.ri(2137376341), false);
+            DeleteObject = loader.GetFunction<NativeMethods.GdiMethods.DeleteObjectCallback>(StringDecoder.ri(2137376332), false);
+            SelectObject = loader.GetFunction<NativeMethods.GdiMethods.SelectObjectCallback>(StringDecoder.ri(2137376379), false);
+            BitBlt = loader.GetFunction<NativeMethods.GdiMethods.BitBltCallback>(StringDecoder.ri(2137376406), false);
+            DeleteDc = loader.GetFunction<NativeMethods.GdiMethods.DeleteDcCallback>(StringDecoder.ri(2137376411), false);
         }
 
         public delegate nint CreateCompatibleDcCallback(nint p0);
@@ -167,10 +167,10 @@ internal sealed class NativeMethods {
 
         static UserMethods() {
             loader = new NativeLibraryLoader(StringDecoder.ri(2137376394));
-            GetSystemMetrics = loader.gw<NativeMethods.UserMethods.GetSystemMetricsCallback>(StringDecoder.ri(2137376443), false);
-            GetWindowDc = loader.gw<NativeMethods.UserMethods.GetWindowDcCallback>(StringDecoder.ri(2137376466), false);
-            ReleaseWindowDc = loader.gw<NativeMethods.UserMethods.ReleaseWindowDcCallback>(StringDecoder.ri(2137376454), false);
-            GetCursorInfo = loader.gw<NativeMethods.UserMethods.GetCursorInfoCallback>(StringDecoder.ri(2137376502), false);
+            GetSystemMetrics = loader.GetFunction<NativeMethods.UserMethods.GetSystemMetricsCallback>(StringDecoder.ri(2137376443), false);
+            GetWindowDc = loader.GetFunction<NativeMethods.UserMethods.GetWindowDcCallback>(StringDecoder.ri(2137376466), false);
+            ReleaseWindowDc = loader.GetFunction<NativeMethods.UserMethods.ReleaseWindowDcCallback>(StringDecoder.ri(2137376454), false);
+            GetCursorInfo = loader.GetFunction<NativeMethods.UserMethods.GetCursorInfoCallback>(StringDecoder.ri(2137376502), false);
         }
 
         public delegate int GetSystemMetricsCallback(int p0);
@@ -189,7 +189,7 @@ internal sealed class NativeMethods {
 
         static ComMethods() {
             loader = new NativeLibraryLoader(StringDecoder.ri(2137376660));
-            CreateComObject = loader.gw<NativeMethods.ComMethods.CreateComObjectCallback>(StringDecoder.ri(2137376642), false);
+            CreateComObject = loader.GetFunction<NativeMethods.ComMethods.CreateComObjectCallback>(StringDecoder.ri(2137376642), false);
         }
 
         public delegate uint CreateComObjectCallback([System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.IUnknown)] out object p0);
@@ -212,12 +212,12 @@ internal sealed class NativeMethods {
 
         static VideoCodecMethods() {
             loader = new NativeLibraryLoader(StringDecoder.ri(2137376482));
-            VideoCodecStart = loader.gw<NativeMethods.VideoCodecMethods.VideoCodecStartCallback>(StringDecoder.ri(2137376530), false);
-            VideoCodecSetup = loader.gw<NativeMethods.VideoCodecMethods.VideoCodecSetupCallback>(StringDecoder.ri(2137376515), false);
-            VideoCodecConfigure = loader.gw<NativeMethods.VideoCodecMethods.VideoCodecConfigureCallback>(StringDecoder.ri(2137376569), false);
-            VideoCodecStop = loader.gw<NativeMethods.VideoCodecMethods.VideoCodecStopCallback>(StringDecoder.ri(2137376595), false);
-            VideoCodecClose = loader.gw<NativeMethods.VideoCodecMethods.VideoCodecCloseCallback>(StringDecoder.ri(2137376577), false);
-            VideoCodecLookup = loader.gw<NativeMethods.VideoCodecMethods.VideoCodecLookupCallback>(StringDecoder.ri(2137376638), false);
+            VideoCodecStart = loader.GetFunction<NativeMethods.VideoCodecMethods.VideoCodecStartCallback>(StringDecoder.ri(2137376530), false);
+            VideoCodecSetup = loader.GetFunction<NativeMethods.VideoCodecMethods.VideoCodecSetupCallback>(StringDecoder.ri(2137376515), false);
+            VideoCodecConfigure = loader.GetFunction<NativeMethods.VideoCodecMethods.VideoCodecConfigureCallback>(StringDecoder.ri(2137376569), false);
+            VideoCodecStop = loader.GetFunction<NativeMethods.VideoCodecMethods.VideoCodecStopCallback>(StringDecoder.ri(2137376595), false);
+            VideoCodecClose = loader.GetFunction<NativeMethods.VideoCodecMethods.VideoCodecCloseCallback>(StringDecoder.ri(2137376577), false);
+            VideoCodecLookup = loader.GetFunction<NativeMethods.VideoCodecMethods.VideoCodecLookupCallback>(StringDecoder.ri(2137376638), false);
         }
 
         internal delegate int VideoCodecLookupCallback(string p0, int p1);

@@ -51,13 +51,13 @@ namespace DxPackNet
         public NativeLibrary()
         {
             NativeLibraryLoader loader = new NativeLibraryLoader("dxcodec.dll");
-            CodecApi.Open = loader.gw<CodecApi.OpenDelegate>("dxOpen", true);
-            CodecApi.Encode = loader.gw<CodecApi.EncodeDelegate>("dxEncode", true);
-            CodecApi.Decode = loader.gw<CodecApi.DecodeDelegate>("dxDecode", true);
-            CodecApi.EncodeFrame = loader.gw<CodecApi.EncodeFrameDelegate>("dxEncodeFrame", true);
-            CodecApi.DecodeFrame = loader.gw<CodecApi.DecodeFrameDelegate>("dxDecodeFrame", true);
-            CodecApi.Close = loader.gw<CodecApi.CloseDelegate>("dxClose", true);
-            CodecApi.Reset = loader.gw<CodecApi.ResetDelegate>("dxReset", true);
+            CodecApi.Open = loader.GetFunction<CodecApi.OpenDelegate>("dxOpen", true);
+            CodecApi.Encode = loader.GetFunction<CodecApi.EncodeDelegate>("dxEncode", true);
+            CodecApi.Decode = loader.GetFunction<CodecApi.DecodeDelegate>("dxDecode", true);
+            CodecApi.EncodeFrame = loader.GetFunction<CodecApi.EncodeFrameDelegate>("dxEncodeFrame", true);
+            CodecApi.DecodeFrame = loader.GetFunction<CodecApi.DecodeFrameDelegate>("dxDecodeFrame", true);
+            CodecApi.Close = loader.GetFunction<CodecApi.CloseDelegate>("dxClose", true);
+            CodecApi.Reset = loader.GetFunction<CodecApi.ResetDelegate>("dxReset", true);
         }
     }
 }

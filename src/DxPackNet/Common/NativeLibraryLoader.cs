@@ -36,7 +36,7 @@ namespace DxPackNet.Common
         /// <summary>
         /// Mengambil fungsi ekspor sebagai delegate T, atau null bila tidak ada
         /// </summary>
-        public T gw<T>(string export, bool throwOnError) where T : class
+        public T GetFunction<T>(string export, bool throwOnError) where T : class
         {
             IntPtr proc = IntPtr.Zero;
             if (m_handle != IntPtr.Zero)
