@@ -47,22 +47,22 @@ internal sealed class NativeMethods {
         public static AviCreateCompressedCallback AviCreateCompressedStream;
 
         static AviMethods() {
-            loader = new NativeLibraryLoader(StringDecoder.ri(2137374854));
-            AviInit = loader.GetFunction<NativeMethods.AviMethods.AviInitCallback>(StringDecoder.ri(2137374901), false);
-            AviExit = loader.GetFunction<NativeMethods.AviMethods.AviExitCallback>(StringDecoder.ri(2137374883), false);
-            AviOpenFile = loader.GetFunction<NativeMethods.AviMethods.AviOpenFileCallback>(StringDecoder.ri(2137374929), false);
-            AviGetStreamInfo = loader.GetFunction<NativeMethods.AviMethods.AviStreamInfoCallback>(StringDecoder.ri(2137374924), false);
-            AviStreamSetFormat = loader.GetFunction<NativeMethods.AviMethods.AviStreamSetFormatCallback>(StringDecoder.ri(2137374947), false);
-            AviStreamWrite = loader.GetFunction<NativeMethods.AviMethods.AviStreamWriteCallback>(StringDecoder.ri(2137374947), false);
-            AviStreamReadFormat = loader.GetFunction<NativeMethods.AviMethods.AviStreamReadCallback>(StringDecoder.ri(2137375000), false);
-            AviWriteFrame = loader.GetFunction<NativeMethods.AviMethods.AviWriteFrameCallback>(StringDecoder.ri(2137375038), false);
-            AviStreamClose = loader.GetFunction<NativeMethods.AviMethods.AviStreamCloseCallback>(StringDecoder.ri(2137375019), false);
-            AviStreamRelease = loader.GetFunction<NativeMethods.AviMethods.AviReleaseCallback>(StringDecoder.ri(2137375042), false);
-            AviGetStream = loader.GetFunction<NativeMethods.AviMethods.AviGetStreamCallback>(StringDecoder.ri(2137375103), false);
-            AviFileRelease = loader.GetFunction<NativeMethods.AviMethods.AviFileReleaseCallback>(StringDecoder.ri(2137375126), false);
-            AviMakeFileStreams = loader.GetFunction<NativeMethods.AviMethods.AviMakeStreamsCallback>(StringDecoder.ri(2137375117), false);
-            AviCompressOptionsSet = loader.GetFunction<NativeMethods.AviMethods.AviCompressOptionsCallback>(StringDecoder.ri(2137375164), false);
-            AviCreateCompressedStream = loader.GetFunction<NativeMethods.AviMethods.AviCreateCompressedCallback>(StringDecoder.ri(2137375145), false);
+            loader = new NativeLibraryLoader(StringDecoder.GetString(2137374854));
+            AviInit = loader.GetFunction<NativeMethods.AviMethods.AviInitCallback>(StringDecoder.GetString(2137374901), false);
+            AviExit = loader.GetFunction<NativeMethods.AviMethods.AviExitCallback>(StringDecoder.GetString(2137374883), false);
+            AviOpenFile = loader.GetFunction<NativeMethods.AviMethods.AviOpenFileCallback>(StringDecoder.GetString(2137374929), false);
+            AviGetStreamInfo = loader.GetFunction<NativeMethods.AviMethods.AviStreamInfoCallback>(StringDecoder.GetString(2137374924), false);
+            AviStreamSetFormat = loader.GetFunction<NativeMethods.AviMethods.AviStreamSetFormatCallback>(StringDecoder.GetString(2137374947), false);
+            AviStreamWrite = loader.GetFunction<NativeMethods.AviMethods.AviStreamWriteCallback>(StringDecoder.GetString(2137374947), false);
+            AviStreamReadFormat = loader.GetFunction<NativeMethods.AviMethods.AviStreamReadCallback>(StringDecoder.GetString(2137375000), false);
+            AviWriteFrame = loader.GetFunction<NativeMethods.AviMethods.AviWriteFrameCallback>(StringDecoder.GetString(2137375038), false);
+            AviStreamClose = loader.GetFunction<NativeMethods.AviMethods.AviStreamCloseCallback>(StringDecoder.GetString(2137375019), false);
+            AviStreamRelease = loader.GetFunction<NativeMethods.AviMethods.AviReleaseCallback>(StringDecoder.GetString(2137375042), false);
+            AviGetStream = loader.GetFunction<NativeMethods.AviMethods.AviGetStreamCallback>(StringDecoder.GetString(2137375103), false);
+            AviFileRelease = loader.GetFunction<NativeMethods.AviMethods.AviFileReleaseCallback>(StringDecoder.GetString(2137375126), false);
+            AviMakeFileStreams = loader.GetFunction<NativeMethods.AviMethods.AviMakeStreamsCallback>(StringDecoder.GetString(2137375117), false);
+            AviCompressOptionsSet = loader.GetFunction<NativeMethods.AviMethods.AviCompressOptionsCallback>(StringDecoder.GetString(2137375164), false);
+            AviCreateCompressedStream = loader.GetFunction<NativeMethods.AviMethods.AviCreateCompressedCallback>(StringDecoder.GetString(2137375145), false);
         }
 
         public delegate void AviInitCallback();
@@ -120,17 +120,17 @@ internal sealed class NativeMethods {
         public static NativeMethods.GdiMethods.DeleteDcCallback DeleteDc;
 
         static GdiMethods() {
-            loader = new NativeLibraryLoader(StringDecoder.ri(2137375179));
-            DisplayDeviceName = loader.GetFunction<NativeMethods.GdiMethods.DisplayDeviceNameCallback>(StringDecoder.ri(2137375227), false);
-            CreateCompatibleDc = loader.GetFunction<NativeMethods.GdiMethods.CreateCompatibleDcCallback>(StringDecoder.ri(2137375211), false);
-            CreateBitmapHandle = loader.GetFunction<NativeMethods.GdiMethods.CreateBitmapCallback>(StringDecoder.ri(2137376256), false);
-            SetDibBitsHandle = loader.GetFunction<NativeMethods.GdiMethods.SetDibBitsCallback>(StringDecoder.ri(2137376293), false);
-            GetDibBits = loader.GetFunction<NativeMethods.GdiMethods.GetDibBitsCallback>(StringDecoder.ri(2137376341), false);
-            CreateDibSection = loader.GetFunction<NativeMethods.GdiMethods.CreateDibSectionCallback>(StringDecoder.ri(2137376341), false);
-            DeleteObject = loader.GetFunction<NativeMethods.GdiMethods.DeleteObjectCallback>(StringDecoder.ri(2137376332), false);
-            SelectObject = loader.GetFunction<NativeMethods.GdiMethods.SelectObjectCallback>(StringDecoder.ri(2137376379), false);
-            BitBlt = loader.GetFunction<NativeMethods.GdiMethods.BitBltCallback>(StringDecoder.ri(2137376406), false);
-            DeleteDc = loader.GetFunction<NativeMethods.GdiMethods.DeleteDcCallback>(StringDecoder.ri(2137376411), false);
+            loader = new NativeLibraryLoader(StringDecoder.GetString(2137375179));
+            DisplayDeviceName = loader.GetFunction<NativeMethods.GdiMethods.DisplayDeviceNameCallback>(StringDecoder.GetString(2137375227), false);
+            CreateCompatibleDc = loader.GetFunction<NativeMethods.GdiMethods.CreateCompatibleDcCallback>(StringDecoder.GetString(2137375211), false);
+            CreateBitmapHandle = loader.GetFunction<NativeMethods.GdiMethods.CreateBitmapCallback>(StringDecoder.GetString(2137376256), false);
+            SetDibBitsHandle = loader.GetFunction<NativeMethods.GdiMethods.SetDibBitsCallback>(StringDecoder.GetString(2137376293), false);
+            GetDibBits = loader.GetFunction<NativeMethods.GdiMethods.GetDibBitsCallback>(StringDecoder.GetString(2137376341), false);
+            CreateDibSection = loader.GetFunction<NativeMethods.GdiMethods.CreateDibSectionCallback>(StringDecoder.GetString(2137376341), false);
+            DeleteObject = loader.GetFunction<NativeMethods.GdiMethods.DeleteObjectCallback>(StringDecoder.GetString(2137376332), false);
+            SelectObject = loader.GetFunction<NativeMethods.GdiMethods.SelectObjectCallback>(StringDecoder.GetString(2137376379), false);
+            BitBlt = loader.GetFunction<NativeMethods.GdiMethods.BitBltCallback>(StringDecoder.GetString(2137376406), false);
+            DeleteDc = loader.GetFunction<NativeMethods.GdiMethods.DeleteDcCallback>(StringDecoder.GetString(2137376411), false);
         }
 
         public delegate nint CreateCompatibleDcCallback(nint p0);
@@ -166,11 +166,11 @@ internal sealed class NativeMethods {
         public static NativeMethods.UserMethods.GetCursorInfoCallback GetCursorInfo;
 
         static UserMethods() {
-            loader = new NativeLibraryLoader(StringDecoder.ri(2137376394));
-            GetSystemMetrics = loader.GetFunction<NativeMethods.UserMethods.GetSystemMetricsCallback>(StringDecoder.ri(2137376443), false);
-            GetWindowDc = loader.GetFunction<NativeMethods.UserMethods.GetWindowDcCallback>(StringDecoder.ri(2137376466), false);
-            ReleaseWindowDc = loader.GetFunction<NativeMethods.UserMethods.ReleaseWindowDcCallback>(StringDecoder.ri(2137376454), false);
-            GetCursorInfo = loader.GetFunction<NativeMethods.UserMethods.GetCursorInfoCallback>(StringDecoder.ri(2137376502), false);
+            loader = new NativeLibraryLoader(StringDecoder.GetString(2137376394));
+            GetSystemMetrics = loader.GetFunction<NativeMethods.UserMethods.GetSystemMetricsCallback>(StringDecoder.GetString(2137376443), false);
+            GetWindowDc = loader.GetFunction<NativeMethods.UserMethods.GetWindowDcCallback>(StringDecoder.GetString(2137376466), false);
+            ReleaseWindowDc = loader.GetFunction<NativeMethods.UserMethods.ReleaseWindowDcCallback>(StringDecoder.GetString(2137376454), false);
+            GetCursorInfo = loader.GetFunction<NativeMethods.UserMethods.GetCursorInfoCallback>(StringDecoder.GetString(2137376502), false);
         }
 
         public delegate int GetSystemMetricsCallback(int p0);
@@ -188,8 +188,8 @@ internal sealed class NativeMethods {
         public static NativeMethods.ComMethods.CreateComObjectCallback CreateComObject;
 
         static ComMethods() {
-            loader = new NativeLibraryLoader(StringDecoder.ri(2137376660));
-            CreateComObject = loader.GetFunction<NativeMethods.ComMethods.CreateComObjectCallback>(StringDecoder.ri(2137376642), false);
+            loader = new NativeLibraryLoader(StringDecoder.GetString(2137376660));
+            CreateComObject = loader.GetFunction<NativeMethods.ComMethods.CreateComObjectCallback>(StringDecoder.GetString(2137376642), false);
         }
 
         public delegate uint CreateComObjectCallback([System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.IUnknown)] out object p0);
@@ -211,13 +211,13 @@ internal sealed class NativeMethods {
         private static NativeLibraryLoader loader;
 
         static VideoCodecMethods() {
-            loader = new NativeLibraryLoader(StringDecoder.ri(2137376482));
-            VideoCodecStart = loader.GetFunction<NativeMethods.VideoCodecMethods.VideoCodecStartCallback>(StringDecoder.ri(2137376530), false);
-            VideoCodecSetup = loader.GetFunction<NativeMethods.VideoCodecMethods.VideoCodecSetupCallback>(StringDecoder.ri(2137376515), false);
-            VideoCodecConfigure = loader.GetFunction<NativeMethods.VideoCodecMethods.VideoCodecConfigureCallback>(StringDecoder.ri(2137376569), false);
-            VideoCodecStop = loader.GetFunction<NativeMethods.VideoCodecMethods.VideoCodecStopCallback>(StringDecoder.ri(2137376595), false);
-            VideoCodecClose = loader.GetFunction<NativeMethods.VideoCodecMethods.VideoCodecCloseCallback>(StringDecoder.ri(2137376577), false);
-            VideoCodecLookup = loader.GetFunction<NativeMethods.VideoCodecMethods.VideoCodecLookupCallback>(StringDecoder.ri(2137376638), false);
+            loader = new NativeLibraryLoader(StringDecoder.GetString(2137376482));
+            VideoCodecStart = loader.GetFunction<NativeMethods.VideoCodecMethods.VideoCodecStartCallback>(StringDecoder.GetString(2137376530), false);
+            VideoCodecSetup = loader.GetFunction<NativeMethods.VideoCodecMethods.VideoCodecSetupCallback>(StringDecoder.GetString(2137376515), false);
+            VideoCodecConfigure = loader.GetFunction<NativeMethods.VideoCodecMethods.VideoCodecConfigureCallback>(StringDecoder.GetString(2137376569), false);
+            VideoCodecStop = loader.GetFunction<NativeMethods.VideoCodecMethods.VideoCodecStopCallback>(StringDecoder.GetString(2137376595), false);
+            VideoCodecClose = loader.GetFunction<NativeMethods.VideoCodecMethods.VideoCodecCloseCallback>(StringDecoder.GetString(2137376577), false);
+            VideoCodecLookup = loader.GetFunction<NativeMethods.VideoCodecMethods.VideoCodecLookupCallback>(StringDecoder.GetString(2137376638), false);
         }
 
         internal delegate int VideoCodecLookupCallback(string p0, int p1);
@@ -309,7 +309,7 @@ internal sealed class AsfWriterFilter : FilterNodeBase, IFilterNode, IDisposable
     public int MaxClients;
 
     public AsfWriterFilter() {
-        SetName(StringDecoder.ri(2137377360) + Guid.NewGuid().ToString());
+        SetName(StringDecoder.GetString(2137377360) + Guid.NewGuid().ToString());
         filter = (new WMAsfWriter() as IBaseFilter);
         Guid filterClsid = MediaConstants.lr;
         Guid iid = typeof(IBaseFilter).GUID;
@@ -326,7 +326,7 @@ internal sealed class AsfWriterFilter : FilterNodeBase, IFilterNode, IDisposable
         Guid ppg;
         int currentProfileGuid = ConfigAsfWriter.GetCurrentProfileGuid(out ppg);
         if (currentProfileGuid < 0) {
-            throw new ApplicationException(StringDecoder.ri(2137377356) + currentProfileGuid);
+            throw new ApplicationException(StringDecoder.GetString(2137377356) + currentProfileGuid);
         }
 
         MediaTypeIndex result = ComHelper.GetCategoryName(ppg);
@@ -338,7 +338,7 @@ internal sealed class AsfWriterFilter : FilterNodeBase, IFilterNode, IDisposable
         Guid mpGuid = MediaConstants.CategoryList[(int)cpt];
         int num = ConfigAsfWriter.ConfigureFilterUsingProfileGuid(mpGuid);
         if (num != 0) {
-            throw new ApplicationException(StringDecoder.ri(2137377390) + num);
+            throw new ApplicationException(StringDecoder.GetString(2137377390) + num);
         }
     }
 
@@ -347,7 +347,7 @@ internal sealed class AsfWriterFilter : FilterNodeBase, IFilterNode, IDisposable
         string ppszFileName = null;
         int curFile = iFileSinkFilter.GetCurFile(out ppszFileName, null);
         if (curFile < 0) {
-            throw new ApplicationException(StringDecoder.ri(2137377408) + curFile);
+            throw new ApplicationException(StringDecoder.GetString(2137377408) + curFile);
         }
 
         string result = ppszFileName;
@@ -358,7 +358,7 @@ internal sealed class AsfWriterFilter : FilterNodeBase, IFilterNode, IDisposable
         IFileSinkFilter iFileSinkFilter = (IFileSinkFilter)filter;
         int num = iFileSinkFilter.SetFileName(filename, null);
         if (num < 0) {
-            throw new ApplicationException(StringDecoder.ri(2137377440) + num);
+            throw new ApplicationException(StringDecoder.GetString(2137377440) + num);
         }
     }
 
@@ -512,17 +512,17 @@ internal sealed class DesktopCapture : IDisposable, IDxDesktopCapture {
         try {
             windowDc = NativeMethods.UserMethods.GetWindowDc(IntPtr.Zero);
             if (windowDc == IntPtr.Zero) {
-                throw new ApplicationException(StringDecoder.ri(2137376674));
+                throw new ApplicationException(StringDecoder.GetString(2137376674));
             }
 
             memoryDc = NativeMethods.GdiMethods.CreateCompatibleDc(windowDc);
             if (memoryDc == IntPtr.Zero) {
-                throw new ApplicationException(StringDecoder.ri(2137376729));
+                throw new ApplicationException(StringDecoder.GetString(2137376729));
             }
 
             dibSection = NativeMethods.GdiMethods.CreateDibSection(memoryDc, bitmapInfo, 0u, ref bits, IntPtr.Zero, 0);
             if (dibSection == IntPtr.Zero) {
-                throw new ApplicationException(StringDecoder.ri(2137376767));
+                throw new ApplicationException(StringDecoder.GetString(2137376767));
             }
 
             NativeMethods.GdiMethods.SelectObject(memoryDc, dibSection);

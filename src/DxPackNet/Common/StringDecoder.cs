@@ -61,7 +61,7 @@ namespace DxPackNet.Common
         /// <summary>
         /// Mengembalikan string dari id
         /// </summary>
-        public static string ri(int id)
+        public static string GetString(int id)
         {
             return Strings[id];
         }
