@@ -560,7 +560,7 @@ internal sealed class DesktopCapture : IDisposable, IDxDesktopCapture {
         cursorInfo.Size = Marshal.SizeOf(typeof(CursorInfo));
         if (NativeMethods.UserMethods.GetCursorInfo(cursorInfo) != 0 && cursorInfo.CursorHandle != IntPtr.Zero) {
             Cursor cursor = new Cursor(cursorInfo.CursorHandle);
-            cursor.Draw(graphics, new Rectangle(cursorInfo.ScreenPosition.kw, cursorInfo.ScreenPosition.kx, cursor.Size.Width, cursor.Size.Height));
+            cursor.Draw(graphics, new Rectangle(cursorInfo.ScreenPosition.X, cursorInfo.ScreenPosition.Y, cursor.Size.Width, cursor.Size.Height));
             cursor.Dispose();
         }
     }

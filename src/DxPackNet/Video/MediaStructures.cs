@@ -71,8 +71,8 @@ namespace DxPackNet.Video
     [StructLayout(LayoutKind.Sequential)]
     internal struct CursorPosition
     {
-        public int kw;
-        public int kx;
+        public int X;
+        public int Y;
     }
 
     /// <summary>
