@@ -311,7 +311,7 @@ internal sealed class AsfWriterFilter : FilterNodeBase, IFilterNode, IDisposable
     public AsfWriterFilter() {
         SetName(StringDecoder.GetString(2137377360) + Guid.NewGuid().ToString());
         filter = (new WMAsfWriter() as IBaseFilter);
-        Guid filterClsid = MediaConstants.lr;
+        Guid filterClsid = MediaConstants.WMAsfWriter;
         Guid iid = typeof(IBaseFilter).GUID;
         filter = (ComHelper.CreateComObjectUntyped(ref filterClsid, ref iid) as IBaseFilter);
     }

@@ -16,7 +16,7 @@ namespace DxPackNet.Video
         /// <summary>
         /// CLSID filter WM ASF Writer
         /// </summary>
-        public static readonly Guid lr = new Guid("7c23220e-55bb-11d3-8b16-00c04fb6bd3d");
+        public static readonly Guid WMAsfWriter = new Guid("7c23220e-55bb-11d3-8b16-00c04fb6bd3d");
 
         public const int S_OK = 0;
 
