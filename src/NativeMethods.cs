@@ -489,7 +489,7 @@ internal sealed class DesktopCapture : IDisposable, IDxDesktopCapture {
         }
     }
 
-    public int DisplaytHeight {
+    public int DisplayHeight {
         get {
             int result = height;
             return result;

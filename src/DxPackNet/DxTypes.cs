@@ -26,7 +26,7 @@ namespace DxPackNet
     {
         int DisplayWidth { get; }
 
-        int DisplaytHeight { get; }
+        int DisplayHeight { get; }
 
         int GetBitmapBuffer(byte[] Buf);
 
