@@ -48,21 +48,21 @@ internal sealed class NativeMethods {
 
         static AviMethods() {
             loader = new NativeLibraryLoader(StringDecoder.GetString(2137374854));
-            AviInit = loader.GetFunction<NativeMethods.AviMethods.AviInitCallback>(StringDecoder.GetString(2137374901), false);
-            AviExit = loader.GetFunction<NativeMethods.AviMethods.AviExitCallback>(StringDecoder.GetString(2137374883), false);
-            AviOpenFile = loader.GetFunction<NativeMethods.AviMethods.AviOpenFileCallback>(StringDecoder.GetString(2137374929), false);
-            AviGetStreamInfo = loader.GetFunction<NativeMethods.AviMethods.AviStreamInfoCallback>(StringDecoder.GetString(2137374924), false);
-            AviStreamSetFormat = loader.GetFunction<NativeMethods.AviMethods.AviStreamSetFormatCallback>(StringDecoder.GetString(2137374947), false);
-            AviStreamWrite = loader.GetFunction<NativeMethods.AviMethods.AviStreamWriteCallback>(StringDecoder.GetString(2137374947), false);
-            AviStreamReadFormat = loader.GetFunction<NativeMethods.AviMethods.AviStreamReadCallback>(StringDecoder.GetString(2137375000), false);
-            AviWriteFrame = loader.GetFunction<NativeMethods.AviMethods.AviWriteFrameCallback>(StringDecoder.GetString(2137375038), false);
-            AviStreamClose = loader.GetFunction<NativeMethods.AviMethods.AviStreamCloseCallback>(StringDecoder.GetString(2137375019), false);
-            AviStreamRelease = loader.GetFunction<NativeMethods.AviMethods.AviReleaseCallback>(StringDecoder.GetString(2137375042), false);
-            AviGetStream = loader.GetFunction<NativeMethods.AviMethods.AviGetStreamCallback>(StringDecoder.GetString(2137375103), false);
-            AviFileRelease = loader.GetFunction<NativeMethods.AviMethods.AviFileReleaseCallback>(StringDecoder.GetString(2137375126), false);
-            AviMakeFileStreams = loader.GetFunction<NativeMethods.AviMethods.AviMakeStreamsCallback>(StringDecoder.GetString(2137375117), false);
-            AviCompressOptionsSet = loader.GetFunction<NativeMethods.AviMethods.AviCompressOptionsCallback>(StringDecoder.GetString(2137375164), false);
-            AviCreateCompressedStream = loader.GetFunction<NativeMethods.AviMethods.AviCreateCompressedCallback>(StringDecoder.GetString(2137375145), false);
+            AviInit = loader.GetFunction<AviInitCallback>(StringDecoder.GetString(2137374901), false);
+            AviExit = loader.GetFunction<AviExitCallback>(StringDecoder.GetString(2137374883), false);
+            AviOpenFile = loader.GetFunction<AviOpenFileCallback>(StringDecoder.GetString(2137374929), false);
+            AviGetStreamInfo = loader.GetFunction<AviStreamInfoCallback>(StringDecoder.GetString(2137374924), false);
+            AviStreamSetFormat = loader.GetFunction<AviStreamSetFormatCallback>(StringDecoder.GetString(2137374947), false);
+            AviStreamWrite = loader.GetFunction<AviStreamWriteCallback>(StringDecoder.GetString(2137374947), false);
+            AviStreamReadFormat = loader.GetFunction<AviStreamReadCallback>(StringDecoder.GetString(2137375000), false);
+            AviWriteFrame = loader.GetFunction<AviWriteFrameCallback>(StringDecoder.GetString(2137375038), false);
+            AviStreamClose = loader.GetFunction<AviStreamCloseCallback>(StringDecoder.GetString(2137375019), false);
+            AviStreamRelease = loader.GetFunction<AviReleaseCallback>(StringDecoder.GetString(2137375042), false);
+            AviGetStream = loader.GetFunction<AviGetStreamCallback>(StringDecoder.GetString(2137375103), false);
+            AviFileRelease = loader.GetFunction<AviFileReleaseCallback>(StringDecoder.GetString(2137375126), false);
+            AviMakeFileStreams = loader.GetFunction<AviMakeStreamsCallback>(StringDecoder.GetString(2137375117), false);
+            AviCompressOptionsSet = loader.GetFunction<AviCompressOptionsCallback>(StringDecoder.GetString(2137375164), false);
+            AviCreateCompressedStream = loader.GetFunction<AviCreateCompressedCallback>(StringDecoder.GetString(2137375145), false);
         }
 
         public delegate void AviInitCallback();
@@ -99,38 +99,38 @@ internal sealed class NativeMethods {
     internal static class GdiMethods {
         private static NativeLibraryLoader loader;
 
-        public static NativeMethods.GdiMethods.DisplayDeviceNameCallback DisplayDeviceName;
+        public static DisplayDeviceNameCallback DisplayDeviceName;
 
-        public static NativeMethods.GdiMethods.CreateCompatibleDcCallback CreateCompatibleDc;
+        public static CreateCompatibleDcCallback CreateCompatibleDc;
 
-        public static NativeMethods.GdiMethods.CreateBitmapCallback CreateBitmapHandle;
+        public static CreateBitmapCallback CreateBitmapHandle;
 
-        public static NativeMethods.GdiMethods.SetDibBitsCallback SetDibBitsHandle;
+        public static SetDibBitsCallback SetDibBitsHandle;
 
-        public static NativeMethods.GdiMethods.GetDibBitsCallback GetDibBits;
+        public static GetDibBitsCallback GetDibBits;
 
-        public static NativeMethods.GdiMethods.CreateDibSectionCallback CreateDibSection;
+        public static CreateDibSectionCallback CreateDibSection;
 
-        public static NativeMethods.GdiMethods.DeleteObjectCallback DeleteObject;
+        public static DeleteObjectCallback DeleteObject;
 
-        public static NativeMethods.GdiMethods.SelectObjectCallback SelectObject;
+        public static SelectObjectCallback SelectObject;
 
-        public static NativeMethods.GdiMethods.BitBltCallback BitBlt;
+        public static BitBltCallback BitBlt;
 
-        public static NativeMethods.GdiMethods.DeleteDcCallback DeleteDc;
+        public static DeleteDcCallback DeleteDc;
 
         static GdiMethods() {
             loader = new NativeLibraryLoader(StringDecoder.GetString(2137375179));
-            DisplayDeviceName = loader.GetFunction<NativeMethods.GdiMethods.DisplayDeviceNameCallback>(StringDecoder.GetString(2137375227), false);
-            CreateCompatibleDc = loader.GetFunction<NativeMethods.GdiMethods.CreateCompatibleDcCallback>(StringDecoder.GetString(2137375211), false);
-            CreateBitmapHandle = loader.GetFunction<NativeMethods.GdiMethods.CreateBitmapCallback>(StringDecoder.GetString(2137376256), false);
-            SetDibBitsHandle = loader.GetFunction<NativeMethods.GdiMethods.SetDibBitsCallback>(StringDecoder.GetString(2137376293), false);
-            GetDibBits = loader.GetFunction<NativeMethods.GdiMethods.GetDibBitsCallback>(StringDecoder.GetString(2137376341), false);
-            CreateDibSection = loader.GetFunction<NativeMethods.GdiMethods.CreateDibSectionCallback>(StringDecoder.GetString(2137376341), false);
-            DeleteObject = loader.GetFunction<NativeMethods.GdiMethods.DeleteObjectCallback>(StringDecoder.GetString(2137376332), false);
-            SelectObject = loader.GetFunction<NativeMethods.GdiMethods.SelectObjectCallback>(StringDecoder.GetString(2137376379), false);
-            BitBlt = loader.GetFunction<NativeMethods.GdiMethods.BitBltCallback>(StringDecoder.GetString(2137376406), false);
-            DeleteDc = loader.GetFunction<NativeMethods.GdiMethods.DeleteDcCallback>(StringDecoder.GetString(2137376411), false);
+            DisplayDeviceName = loader.GetFunction<DisplayDeviceNameCallback>(StringDecoder.GetString(2137375227), false);
+            CreateCompatibleDc = loader.GetFunction<CreateCompatibleDcCallback>(StringDecoder.GetString(2137375211), false);
+            CreateBitmapHandle = loader.GetFunction<CreateBitmapCallback>(StringDecoder.GetString(2137376256), false);
+            SetDibBitsHandle = loader.GetFunction<SetDibBitsCallback>(StringDecoder.GetString(2137376293), false);
+            GetDibBits = loader.GetFunction<GetDibBitsCallback>(StringDecoder.GetString(2137376341), false);
+            CreateDibSection = loader.GetFunction<CreateDibSectionCallback>(StringDecoder.GetString(2137376341), false);
+            DeleteObject = loader.GetFunction<DeleteObjectCallback>(StringDecoder.GetString(2137376332), false);
+            SelectObject = loader.GetFunction<SelectObjectCallback>(StringDecoder.GetString(2137376379), false);
+            BitBlt = loader.GetFunction<BitBltCallback>(StringDecoder.GetString(2137376406), false);
+            DeleteDc = loader.GetFunction<DeleteDcCallback>(StringDecoder.GetString(2137376411), false);
         }
 
         public delegate nint CreateCompatibleDcCallback(nint p0);
@@ -141,7 +141,7 @@ internal sealed class NativeMethods {
 
         public delegate int SetDibBitsCallback(nint p0, nint p1, uint p2, uint p3, byte[] p4, BitmapInfo p5, uint p6);
 
-        public delegate nint DisplayDeviceNameCallback(string p0, string p1, System.Text.StringBuilder p2, nint p3);
+        public delegate nint DisplayDeviceNameCallback(string p0, string p1, StringBuilder p2, nint p3);
 
         public delegate nint SelectObjectCallback(nint p0, nint p1);
 
@@ -157,20 +157,20 @@ internal sealed class NativeMethods {
     internal static class UserMethods {
         private static NativeLibraryLoader loader;
 
-        public static NativeMethods.UserMethods.GetSystemMetricsCallback GetSystemMetrics;
+        public static GetSystemMetricsCallback GetSystemMetrics;
 
-        public static NativeMethods.UserMethods.GetWindowDcCallback GetWindowDc;
+        public static GetWindowDcCallback GetWindowDc;
 
-        public static NativeMethods.UserMethods.ReleaseWindowDcCallback ReleaseWindowDc;
+        public static ReleaseWindowDcCallback ReleaseWindowDc;
 
-        public static NativeMethods.UserMethods.GetCursorInfoCallback GetCursorInfo;
+        public static GetCursorInfoCallback GetCursorInfo;
 
         static UserMethods() {
             loader = new NativeLibraryLoader(StringDecoder.GetString(2137376394));
-            GetSystemMetrics = loader.GetFunction<NativeMethods.UserMethods.GetSystemMetricsCallback>(StringDecoder.GetString(2137376443), false);
-            GetWindowDc = loader.GetFunction<NativeMethods.UserMethods.GetWindowDcCallback>(StringDecoder.GetString(2137376466), false);
-            ReleaseWindowDc = loader.GetFunction<NativeMethods.UserMethods.ReleaseWindowDcCallback>(StringDecoder.GetString(2137376454), false);
-            GetCursorInfo = loader.GetFunction<NativeMethods.UserMethods.GetCursorInfoCallback>(StringDecoder.GetString(2137376502), false);
+            GetSystemMetrics = loader.GetFunction<GetSystemMetricsCallback>(StringDecoder.GetString(2137376443), false);
+            GetWindowDc = loader.GetFunction<GetWindowDcCallback>(StringDecoder.GetString(2137376466), false);
+            ReleaseWindowDc = loader.GetFunction<ReleaseWindowDcCallback>(StringDecoder.GetString(2137376454), false);
+            GetCursorInfo = loader.GetFunction<GetCursorInfoCallback>(StringDecoder.GetString(2137376502), false);
         }
 
         public delegate int GetSystemMetricsCallback(int p0);
@@ -185,39 +185,39 @@ internal sealed class NativeMethods {
     internal static class ComMethods {
         private static NativeLibraryLoader loader;
 
-        public static NativeMethods.ComMethods.CreateComObjectCallback CreateComObject;
+        public static CreateComObjectCallback CreateComObject;
 
         static ComMethods() {
             loader = new NativeLibraryLoader(StringDecoder.GetString(2137376660));
-            CreateComObject = loader.GetFunction<NativeMethods.ComMethods.CreateComObjectCallback>(StringDecoder.GetString(2137376642), false);
+            CreateComObject = loader.GetFunction<CreateComObjectCallback>(StringDecoder.GetString(2137376642), false);
         }
 
-        public delegate uint CreateComObjectCallback([System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.IUnknown)] out object p0);
+        public delegate uint CreateComObjectCallback([MarshalAs(UnmanagedType.IUnknown)] out object p0);
     }
 
     internal static class VideoCodecMethods {
-        internal static NativeMethods.VideoCodecMethods.VideoCodecStartCallback VideoCodecStart;
+        internal static VideoCodecStartCallback VideoCodecStart;
 
-        internal static NativeMethods.VideoCodecMethods.VideoCodecSetupCallback VideoCodecSetup;
+        internal static VideoCodecSetupCallback VideoCodecSetup;
 
-        internal static NativeMethods.VideoCodecMethods.VideoCodecConfigureCallback VideoCodecConfigure;
+        internal static VideoCodecConfigureCallback VideoCodecConfigure;
 
-        internal static NativeMethods.VideoCodecMethods.VideoCodecStopCallback VideoCodecStop;
+        internal static VideoCodecStopCallback VideoCodecStop;
 
-        internal static NativeMethods.VideoCodecMethods.VideoCodecCloseCallback VideoCodecClose;
+        internal static VideoCodecCloseCallback VideoCodecClose;
 
-        internal static NativeMethods.VideoCodecMethods.VideoCodecLookupCallback VideoCodecLookup;
+        internal static VideoCodecLookupCallback VideoCodecLookup;
 
         private static NativeLibraryLoader loader;
 
         static VideoCodecMethods() {
             loader = new NativeLibraryLoader(StringDecoder.GetString(2137376482));
-            VideoCodecStart = loader.GetFunction<NativeMethods.VideoCodecMethods.VideoCodecStartCallback>(StringDecoder.GetString(2137376530), false);
-            VideoCodecSetup = loader.GetFunction<NativeMethods.VideoCodecMethods.VideoCodecSetupCallback>(StringDecoder.GetString(2137376515), false);
-            VideoCodecConfigure = loader.GetFunction<NativeMethods.VideoCodecMethods.VideoCodecConfigureCallback>(StringDecoder.GetString(2137376569), false);
-            VideoCodecStop = loader.GetFunction<NativeMethods.VideoCodecMethods.VideoCodecStopCallback>(StringDecoder.GetString(2137376595), false);
-            VideoCodecClose = loader.GetFunction<NativeMethods.VideoCodecMethods.VideoCodecCloseCallback>(StringDecoder.GetString(2137376577), false);
-            VideoCodecLookup = loader.GetFunction<NativeMethods.VideoCodecMethods.VideoCodecLookupCallback>(StringDecoder.GetString(2137376638), false);
+            VideoCodecStart = loader.GetFunction<VideoCodecStartCallback>(StringDecoder.GetString(2137376530), false);
+            VideoCodecSetup = loader.GetFunction<VideoCodecSetupCallback>(StringDecoder.GetString(2137376515), false);
+            VideoCodecConfigure = loader.GetFunction<VideoCodecConfigureCallback>(StringDecoder.GetString(2137376569), false);
+            VideoCodecStop = loader.GetFunction<VideoCodecStopCallback>(StringDecoder.GetString(2137376595), false);
+            VideoCodecClose = loader.GetFunction<VideoCodecCloseCallback>(StringDecoder.GetString(2137376577), false);
+            VideoCodecLookup = loader.GetFunction<VideoCodecLookupCallback>(StringDecoder.GetString(2137376638), false);
         }
 
         internal delegate int VideoCodecLookupCallback(string p0, int p1);
