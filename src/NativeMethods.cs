@@ -10,9 +10,6 @@ using DxPackNet.Video;
 using DxPackNet.Common;
 
 internal sealed class NativeMethods {
-    public NativeMethods() {
-    }
-
         internal static class AviMethods {
         private static NativeLibraryLoader loader;
 
