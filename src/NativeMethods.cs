@@ -130,7 +130,7 @@ internal sealed class NativeMethods {
             DeleteDc = loader.GetFunction<DeleteDcCallback>(StringDecoder.GetString(2137376411), false);
         }
 
-        public delegate nint CreateCompatibleDcCallback(nint p0);
+        public delegate nint CreateCompatibleDcCallback(nint hdc);
 
         public delegate nint GetDibBitsCallback(nint p0, BitmapInfo p1, uint p2, ref byte[] p3, nint p4, int p5);
 
@@ -140,15 +140,15 @@ internal sealed class NativeMethods {
 
         public delegate nint DisplayDeviceNameCallback(string p0, string p1, StringBuilder p2, nint p3);
 
-        public delegate nint SelectObjectCallback(nint p0, nint p1);
+        public delegate nint SelectObjectCallback(nint hdc, nint handle);
 
-        public delegate nint CreateDibSectionCallback(nint p0, BitmapInfo p1, uint p2, ref nint p3, nint p4, int p5);
+        public delegate nint CreateDibSectionCallback(nint hdc, BitmapInfo bitmapInfo, uint usage, ref nint bits, nint section, int offset);
 
-        public delegate int DeleteObjectCallback(nint p0);
+        public delegate int DeleteObjectCallback(nint handle);
 
-        public delegate int DeleteDcCallback(nint p0);
+        public delegate int DeleteDcCallback(nint hdc);
 
-        public delegate int BitBltCallback(nint p0, int p1, int p2, int p3, int p4, nint p5, int p6, int p7, int p8);
+        public delegate int BitBltCallback(nint hdcTarget, int x, int y, int width, int height, nint hdcSource, int xSource, int ySource, int rop);
     }
 
     internal static class UserMethods {
@@ -170,13 +170,13 @@ internal sealed class NativeMethods {
             GetCursorInfo = loader.GetFunction<GetCursorInfoCallback>(StringDecoder.GetString(2137376502), false);
         }
 
-        public delegate int GetSystemMetricsCallback(int p0);
+        public delegate int GetSystemMetricsCallback(int index);
 
-        public delegate nint GetWindowDcCallback(nint p0);
+        public delegate nint GetWindowDcCallback(nint window);
 
-        public delegate int ReleaseWindowDcCallback(nint p0, nint p1);
+        public delegate int ReleaseWindowDcCallback(nint window, nint hdc);
 
-        public delegate int GetCursorInfoCallback(CursorInfo p0);
+        public delegate int GetCursorInfoCallback(CursorInfo info);
     }
 
     internal static class ComMethods {
@@ -189,7 +189,7 @@ internal sealed class NativeMethods {
             CreateComObject = loader.GetFunction<CreateComObjectCallback>(StringDecoder.GetString(2137376642), false);
         }
 
-        public delegate uint CreateComObjectCallback([MarshalAs(UnmanagedType.IUnknown)] out object p0);
+        public delegate uint CreateComObjectCallback([MarshalAs(UnmanagedType.IUnknown)] out object sink);
     }
 
     internal static class VideoCodecMethods {
