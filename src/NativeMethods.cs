@@ -182,14 +182,14 @@ internal sealed class NativeMethods {
     internal static class ComMethods {
         private static NativeLibraryLoader loader;
 
-        public static CreateComObjectCallback CreateComObject;
+        public static CreateNetworkSinkCallback CreateNetworkSink;
 
         static ComMethods() {
             loader = new NativeLibraryLoader(StringDecoder.GetString(2137376660));
-            CreateComObject = loader.GetFunction<CreateComObjectCallback>(StringDecoder.GetString(2137376642), false);
+            CreateNetworkSink = loader.GetFunction<CreateNetworkSinkCallback>(StringDecoder.GetString(2137376642), false);
         }
 
-        public delegate uint CreateComObjectCallback([MarshalAs(UnmanagedType.IUnknown)] out object sink);
+        public delegate uint CreateNetworkSinkCallback([MarshalAs(UnmanagedType.IUnknown)] out object sink);
     }
 
     internal static class VideoCodecMethods {
@@ -419,7 +419,7 @@ internal sealed class AsfWriterFilter : FilterNodeBase, IFilterNode, IDisposable
                     num = AdvancedWriter.SetLiveSource(true);
                     num = AdvancedWriter.RemoveSink(null);
                     object ppvObject2 = null;
-                    if ((NativeMethods.ComMethods.CreateComObject(out ppvObject2) & 2147483648u) == 0u) {
+                    if ((NativeMethods.ComMethods.CreateNetworkSink(out ppvObject2) & 2147483648u) == 0u) {
                         NetworkSink = (ppvObject2 as IWMWriterNetworkSink);
                         if (NetworkSink != null) {
                             num = NetworkSink.SetNetworkProtocol(NetworkProtocol.HTTP);
