@@ -235,12 +235,8 @@ internal abstract class FilterNodeBase : IFilterNode, IDisposable {
     private string name;
     protected GraphWindow owner = null;
 
-    protected FilterNodeBase() {
-    }
-
     public virtual string GetName() {
-        string result = name;
-        return result;
+        return name;
     }
 
     public virtual void SetName(string value) {
@@ -248,12 +244,11 @@ internal abstract class FilterNodeBase : IFilterNode, IDisposable {
     }
 
     public virtual GraphWindow GetOwner() {
-        GraphWindow result = owner;
-        return result;
+        return owner;
     }
 
     public virtual void SetOwner(GraphWindow value) {
-        if ((object)value == (object)owner) {
+        if (value == owner) {
             return;
         }
 
@@ -314,8 +309,7 @@ internal sealed class AsfWriterFilter : FilterNodeBase, IFilterNode, IDisposable
     }
 
     public override IBaseFilter GetFilter() {
-        IBaseFilter result = filter;
-        return result;
+        return filter;
     }
 
     public MediaTypeIndex GetProfile() {
@@ -326,8 +320,7 @@ internal sealed class AsfWriterFilter : FilterNodeBase, IFilterNode, IDisposable
             throw new ApplicationException(StringDecoder.GetString(2137377356) + currentProfileGuid);
         }
 
-        MediaTypeIndex result = ComHelper.GetCategoryName(ppg);
-        return result;
+        return ComHelper.GetCategoryName(ppg);
     }
 
     public void SetProfile(MediaTypeIndex cpt) {
@@ -347,8 +340,7 @@ internal sealed class AsfWriterFilter : FilterNodeBase, IFilterNode, IDisposable
             throw new ApplicationException(StringDecoder.GetString(2137377408) + curFile);
         }
 
-        string result = ppszFileName;
-        return result;
+        return ppszFileName;
     }
 
     public void SetFileName(string filename) {
@@ -481,15 +473,13 @@ internal sealed class DesktopCapture : IDisposable, IDxDesktopCapture {
 
     public int DisplayWidth {
         get {
-            int result = width;
-            return result;
+            return width;
         }
     }
 
     public int DisplayHeight {
         get {
-            int result = height;
-            return result;
+            return height;
         }
     }
 
