@@ -36,7 +36,6 @@ internal static partial class ComHelper
         object objBag = null;
         IPropertyBag propertyBag = null;
         Guid iGuid;
-        string sResult;
 
         string name;
 
@@ -59,13 +58,11 @@ internal static partial class ComHelper
                 return null;
             }
 
-            sResult = name;
-            return sResult;
+            return name;
         }
         catch
         {
-            sResult = null;
-            return sResult;
+            return null;
         }
         finally
         {
@@ -122,7 +119,6 @@ internal static partial class ComHelper
     {
         IntPtr pUnk;
         int Hr;
-        object obj = null;
 
         Hr = CoCreateInstance(ref rclsid, IntPtr.Zero, ClassContext.InprocServer | ClassContext.InprocHandler, ref riid, out pUnk);
 
@@ -140,8 +136,7 @@ internal static partial class ComHelper
             if (ppv != IntPtr.Zero)
             {
                 Marshal.Release(ppv);
-                obj = System.Runtime.Remoting.Services.EnterpriseServicesHelper.WrapIUnknownWithComObject(pUnk);
-                return obj;
+                return System.Runtime.Remoting.Services.EnterpriseServicesHelper.WrapIUnknownWithComObject(pUnk);
             }
 
             return null;

@@ -172,8 +172,7 @@ internal sealed class SampleGrabberSink : FilterNodeBase, ISampleGrabberCB
     /// <returns></returns>
     public int SampleCB(double SampleTime, IMediaSample Sample)
     {
-        int hr = 0;
-        return hr;
+        return 0;
     }
 
     /// <summary>
@@ -326,15 +325,11 @@ internal sealed class SampleGrabberSink : FilterNodeBase, ISampleGrabberCB
     /// <returns>Mengembalikan lebar baris dalam byte</returns>
     public static int ComputeStride(int bitCount, int width)
     {
-        int cbImg = (int)0;
-
         if (bitCount == 15)
         {
             bitCount = 16; //format pixel yg di tuju
         }
 
-        cbImg = (int)((bitCount * width + 31) / 32 * 4);
-
-        return cbImg;
+        return (bitCount * width + 31) / 32 * 4;
     }
 }
