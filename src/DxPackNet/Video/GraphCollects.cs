@@ -340,10 +340,10 @@ internal static partial class ComHelper
     /// <summary>
     /// Menyambungkan filter-filter yang disertakan
     /// </summary>
-    public static void ConnectFilters(IGraphBuilder graph, IBaseFilter p2, IBaseFilter p3)
+    public static void ConnectFilters(IGraphBuilder graph, IBaseFilter source, IBaseFilter target)
     {
         IPin pOut = null;
-        int hr = FindPin(p2, PinDirection.Input, 0, out pOut);
+        int hr = FindPin(source, PinDirection.Input, 0, out pOut);
         if ((hr != 0) || (pOut == null))
         {
             throw new ApplicationException("Failed finding output pin for filter A, Error = " + hr);
@@ -353,7 +353,7 @@ internal static partial class ComHelper
         IPin[] iPins = new IPin[1];
         try
         {
-            hr = p3.EnumPins(out enumPin);
+            hr = target.EnumPins(out enumPin);
             if ((hr != 0) || (enumPin == null))
             {
                 throw new ApplicationException("Failed creating enumerator, Error = " + hr);
