@@ -314,30 +314,30 @@ internal sealed class AsfWriterFilter : FilterNodeBase, IFilterNode, IDisposable
 
     public MediaTypeIndex GetProfile() {
         IConfigAsfWriter ConfigAsfWriter = (IConfigAsfWriter)filter;
-        Guid ppg;
-        int currentProfileGuid = ConfigAsfWriter.GetCurrentProfileGuid(out ppg);
-        if (currentProfileGuid < 0) {
-            throw new ApplicationException(StringDecoder.GetString(2137377356) + currentProfileGuid);
+        Guid profileGuid;
+        int hr = ConfigAsfWriter.GetCurrentProfileGuid(out profileGuid);
+        if (hr < 0) {
+            throw new ApplicationException(StringDecoder.GetString(2137377356) + hr);
         }
 
-        return ComHelper.GetCategoryName(ppg);
+        return ComHelper.GetCategoryName(profileGuid);
     }
 
-    public void SetProfile(MediaTypeIndex cpt) {
+    public void SetProfile(MediaTypeIndex profile) {
         IConfigAsfWriter ConfigAsfWriter = (IConfigAsfWriter)filter;
-        Guid mpGuid = MediaConstants.CategoryList[(int)cpt];
-        int num = ConfigAsfWriter.ConfigureFilterUsingProfileGuid(mpGuid);
-        if (num != 0) {
-            throw new ApplicationException(StringDecoder.GetString(2137377390) + num);
+        Guid profileGuid = MediaConstants.CategoryList[(int)profile];
+        int hr = ConfigAsfWriter.ConfigureFilterUsingProfileGuid(profileGuid);
+        if (hr != 0) {
+            throw new ApplicationException(StringDecoder.GetString(2137377390) + hr);
         }
     }
 
     public string GetFileName() {
         IFileSinkFilter iFileSinkFilter = (IFileSinkFilter)filter;
         string ppszFileName = null;
-        int curFile = iFileSinkFilter.GetCurFile(out ppszFileName, null);
-        if (curFile < 0) {
-            throw new ApplicationException(StringDecoder.GetString(2137377408) + curFile);
+        int hr = iFileSinkFilter.GetCurFile(out ppszFileName, null);
+        if (hr < 0) {
+            throw new ApplicationException(StringDecoder.GetString(2137377408) + hr);
         }
 
         return ppszFileName;
@@ -345,9 +345,9 @@ internal sealed class AsfWriterFilter : FilterNodeBase, IFilterNode, IDisposable
 
     public void SetFileName(string filename) {
         IFileSinkFilter iFileSinkFilter = (IFileSinkFilter)filter;
-        int num = iFileSinkFilter.SetFileName(filename, null);
-        if (num < 0) {
-            throw new ApplicationException(StringDecoder.GetString(2137377440) + num);
+        int hr = iFileSinkFilter.SetFileName(filename, null);
+        if (hr < 0) {
+            throw new ApplicationException(StringDecoder.GetString(2137377440) + hr);
         }
     }
 
@@ -389,7 +389,7 @@ internal sealed class AsfWriterFilter : FilterNodeBase, IFilterNode, IDisposable
     }
 
     public override void OnGraphConnected() {
-        int num = 0;
+        int hr = 0;
         List<IPin> plist = ComHelper.GetPins(filter);
         if (plist.Count > 0) {
             try {
@@ -403,21 +403,21 @@ internal sealed class AsfWriterFilter : FilterNodeBase, IFilterNode, IDisposable
                 DxPackNet.Video.IServiceProvider serviceProvider = (DxPackNet.Video.IServiceProvider)filter;
                 Guid guidService = typeof(IWMWriterAdvanced2).GUID;
                 object ppvObject = null;
-                num = serviceProvider.QueryService(ref guidService, ref guidService, out ppvObject);
+                hr = serviceProvider.QueryService(ref guidService, ref guidService, out ppvObject);
                 AdvancedWriter = (IWMWriterAdvanced2)ppvObject;
                 serviceProvider = null;
                 ppvObject = null;
                 if (ListenPort > 0 && MaxClients > 0) {
-                    num = AdvancedWriter.SetLiveSource(true);
-                    num = AdvancedWriter.RemoveSink(null);
-                    object ppvObject2 = null;
-                    if ((NativeMethods.ComMethods.CreateNetworkSink(out ppvObject2) & 2147483648u) == 0u) {
-                        NetworkSink = (ppvObject2 as IWMWriterNetworkSink);
+                    hr = AdvancedWriter.SetLiveSource(true);
+                    hr = AdvancedWriter.RemoveSink(null);
+                    object sinkObject = null;
+                    if ((NativeMethods.ComMethods.CreateNetworkSink(out sinkObject) & 2147483648u) == 0u) {
+                        NetworkSink = (sinkObject as IWMWriterNetworkSink);
                         if (NetworkSink != null) {
-                            num = NetworkSink.SetNetworkProtocol(NetworkProtocol.HTTP);
-                            num = NetworkSink.SetMaximumClients(MaxClients);
-                            num = NetworkSink.Open(ref ListenPort);
-                            num = AdvancedWriter.AddSink(NetworkSink);
+                            hr = NetworkSink.SetNetworkProtocol(NetworkProtocol.HTTP);
+                            hr = NetworkSink.SetMaximumClients(MaxClients);
+                            hr = NetworkSink.Open(ref ListenPort);
+                            hr = AdvancedWriter.AddSink(NetworkSink);
                         }
                     }
                 }
