@@ -527,14 +527,14 @@ internal sealed class DesktopCapture : IDisposable, IDxDesktopCapture {
                 DrawCursor();
             }
 
-            int num = bitmapInfo.Header.SizeImage;
-            if (num == 0) {
-                num = SampleGrabberSink.ComputeStride(bitmapInfo.Header.BitCount, bitmapInfo.Header.Width);
+            int size = bitmapInfo.Header.SizeImage;
+            if (size == 0) {
+                size = SampleGrabberSink.ComputeStride(bitmapInfo.Header.BitCount, bitmapInfo.Header.Width);
             }
 
-            num = Math.Max(bitmapInfo.Header.Width * bitmapInfo.Header.Height * 3, num);
-            Marshal.Copy(bits, Buf, 0, num);
-            result = num;
+            size = Math.Max(bitmapInfo.Header.Width * bitmapInfo.Header.Height * 3, size);
+            Marshal.Copy(bits, Buf, 0, size);
+            result = size;
         } else {
             result = 0;
         }
@@ -569,21 +569,21 @@ internal sealed class DesktopCapture : IDisposable, IDxDesktopCapture {
 
     public Bitmap BitmapFromBuffer(byte[] Buf) {
         nint ppvBits = IntPtr.Zero;
-        nint dIBSection = NativeMethods.GdiMethods.CreateDibSection(IntPtr.Zero, bitmapInfo, 0u, ref ppvBits, IntPtr.Zero, 0);
+        nint section = NativeMethods.GdiMethods.CreateDibSection(IntPtr.Zero, bitmapInfo, 0u, ref ppvBits, IntPtr.Zero, 0);
         Bitmap result;
-        if (dIBSection != IntPtr.Zero) {
+        if (section != IntPtr.Zero) {
             try {
-                int num = bitmapInfo.Header.SizeImage;
-                if (num == 0) {
-                    num = SampleGrabberSink.ComputeStride(bitmapInfo.Header.BitCount, bitmapInfo.Header.Width);
+                int size = bitmapInfo.Header.SizeImage;
+                if (size == 0) {
+                    size = SampleGrabberSink.ComputeStride(bitmapInfo.Header.BitCount, bitmapInfo.Header.Width);
                 }
 
-                num = Math.Max(bitmapInfo.Header.Width * bitmapInfo.Header.Height * 3, num);
-                Marshal.Copy(Buf, 0, ppvBits, num);
-                result = Image.FromHbitmap(dIBSection);
+                size = Math.Max(bitmapInfo.Header.Width * bitmapInfo.Header.Height * 3, size);
+                Marshal.Copy(Buf, 0, ppvBits, size);
+                result = Image.FromHbitmap(section);
             }
             finally {
-                NativeMethods.GdiMethods.DeleteObject(dIBSection);
+                NativeMethods.GdiMethods.DeleteObject(section);
             }
         } else {
             result = null;
