@@ -89,7 +89,7 @@ internal sealed class GraphWindow : Control, IDisposable, IFilterHost
     /// <summary>
     /// Pembuangan obyek filter
     /// </summary>
-    public void Dispose()
+    public new void Dispose()
     {
         IFilterNode[] filters = Sinks.ToArray();
 
@@ -190,7 +190,7 @@ internal sealed class GraphWindow : Control, IDisposable, IFilterHost
     /// <summary>
     /// Method untuk mengambil dan membebaskan event dari graph
     /// </summary>
-    protected void DrainEvents()
+    private void DrainEvents()
     {
         IntPtr p1, p2;
         int hr = 0;
